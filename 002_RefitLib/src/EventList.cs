@@ -12,7 +12,6 @@ namespace RefitLib {
 
     using NLog; 
     using ResultLine = CommonLib.ResultLine;
-    using Logctrl = WpfGameLib.Logctrl;
     using RectCanvas = WpfGameLib.RectCanvas;
     using Side = RefitLib.Utility.Side;
     using IdLibrary = WpfGameLib.IdLibrary;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using CommonLib;
-using Utility;
+using static RefitLib.Utility;
 
 namespace RefitLib
 {

@@ -5,7 +5,6 @@ namespace RefitLib {
     using System.Text; 
     using System.Xml.Serialization;
     using NLog; 
-    using Logctrl = WpfGameLib.Logctrl;
     using IdLibrary = WpfGameLib.IdLibrary;
     using LogDocDepth = WpfGameLib.IdLibrary.LogDocDepth;
     using Utf8StringWriter = WpfGameLib.IdLibrary.Utf8StringWriter;

@@ -8,7 +8,6 @@ using System.Text;
 using System.Xml.Serialization;
 using WpfGameLib;
 using static WpfGameLib.IdLibrary;
-using WpfGameLib.ResourceLib;
 
 namespace RefitLib
 {

@@ -1,12 +1,10 @@
 using CommonLib;
-using SupportCode;
 using System;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 using WpfGameLib;
 using static WpfGameLib.IdLibrary;
-using WpfGameLib.ResourceLib;
 
 namespace RefitLib
 {

@@ -438,145 +438,145 @@ namespace RefitLib {
          // left as they were.
          mTheList = new List<UnitRangeItem> {
             new UnitRangeItem(UnitRangeItem.UnitType.PARADE, Unit.UnitType.INF, 1, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.CAVALRY, Unit.UnitType.INF, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.CAVALRY2, Unit.UnitType.INF, 3, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
                }),
             new UnitRangeItem(UnitRangeItem.UnitType.RECON, Unit.UnitType.TANK, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 4, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc0", 2, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop0", 4, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc0", 2, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.FOOTINF, Unit.UnitType.INF, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon0", 4, 4, 0.0, 0.0, "Weapon")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon0", 4, 4, 0, 0, "Weapon")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.RIFLEINF, Unit.UnitType.INF, 3, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MGINF, Unit.UnitType.INF, 4, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon2", 4, 4, 0.0, 0.0, "Weapon")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon2", 4, 4, 0, 0, "Weapon")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MORTARINF, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Arty0", 4, 4, 0.0, 0.0, "Arty"),
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Arty0", 4, 4, 0, 0, "Arty"),
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HORSEMORTAR, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty0", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty0", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HORSEFIELD, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty1", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty1", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRUCK_MORTAR, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty0", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans1", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty0", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans1", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRUCK_FIELD, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty1", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans1", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty1", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans1", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRUCK_ARTY, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty2", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans1", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty2", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans1", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HORSEINF, Unit.UnitType.INF, 3, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon0", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon0", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HORSERIFLE, Unit.UnitType.INF, 4, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HORSERIFLE2, Unit.UnitType.INF, 5, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans0", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans0", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.RECCE, Unit.UnitType.TANK, 3, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc0", 4, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc0", 4, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.LIGHTTANK, Unit.UnitType.TANK, 4, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc1", 4, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc1", 4, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.LICHTE, Unit.UnitType.TANK, 5, new List<CommodityItem> {
-               new CommodityItem("Troop2", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc1", 4, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop2", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc1", 4, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRUCKINF, Unit.UnitType.INF, 4, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Weapon0", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans1", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Weapon0", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans1", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRUCKRIFLE, Unit.UnitType.INF, 5, new List<CommodityItem> {
-               new CommodityItem("Troop0", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans1", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop0", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans1", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MOTORIZED, Unit.UnitType.INF, 5, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans1", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans1", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MOTORIZED2, Unit.UnitType.INF, 6, new List<CommodityItem> {
-               new CommodityItem("Troop2", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans1", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop2", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans1", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MOTORIZEDMG, Unit.UnitType.INF, 7, new List<CommodityItem> {
-               new CommodityItem("Troop2", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon2", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans1", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop2", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon2", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans1", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HALFTRACKS, Unit.UnitType.INF, 6, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon1", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans2", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon1", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans2", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.HEAVYTANK, Unit.UnitType.TANK, 7, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc2", 4, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc2", 4, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRACK_FIELD, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty1", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans2", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty1", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans2", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRACK_ARTY, Unit.UnitType.ARTY, 2, new List<CommodityItem> {
-               new CommodityItem("Troop2", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Arty2", 4, 4, 0.0, 0.0, "Arty"),
-               new CommodityItem("Trans2", 5, 5, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop2", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Arty2", 4, 4, 0, 0, "Arty"),
+               new CommodityItem("Trans2", 5, 5, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.TRACKMG, Unit.UnitType.INF, 7, new List<CommodityItem> {
-               new CommodityItem("Troop1", 6, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon2", 4, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans2", 4, 4, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop1", 6, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon2", 4, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans2", 4, 4, 0, 0, "Trans")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.SCHWERE, Unit.UnitType.TANK, 8, new List<CommodityItem> {
-               new CommodityItem("Troop2", 6, 6, 0.0, 0.0, "Troop"),
-               new CommodityItem("Tankc2", 4, 4, 0.0, 0.0, "Tank")
+               new CommodityItem("Troop2", 6, 6, 0, 0, "Troop"),
+               new CommodityItem("Tankc2", 4, 4, 0, 0, "Tank")
             }),
             new UnitRangeItem(UnitRangeItem.UnitType.MECHANIZED, Unit.UnitType.INF, 8, new List<CommodityItem> {
-               new CommodityItem("Troop2", 4, 6, 0.0, 0.0, "Troop" ),
-               new CommodityItem("Weapon2", 2, 4, 0.0, 0.0, "Weapon"),
-               new CommodityItem("Trans2", 1, 2, 0.0, 0.0, "Trans")
+               new CommodityItem("Troop2", 4, 6, 0, 0, "Troop" ),
+               new CommodityItem("Weapon2", 2, 4, 0, 0, "Weapon"),
+               new CommodityItem("Trans2", 1, 2, 0, 0, "Trans")
             })
          };
       }

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using NLog;
 using CommonLib;
-using CommonLibStd;
 using WpfGameLib;
 
 namespace RefitLib {

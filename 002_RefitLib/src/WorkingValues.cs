@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using WpfGameLib;
-using WpfGameLib.IdLibrary;
+using static WpfGameLib.IdLibrary;
 using System.Xml.Serialization;
 
 namespace RefitLib
