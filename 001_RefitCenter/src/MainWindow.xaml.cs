@@ -271,7 +271,7 @@ namespace RefitCenter
             };
             // Replaces the whole list, so the earlier CurrentTechL.Reset in NewGame has no lasting
             // effect.
-            Utility.Work.CurrentTechL = new TechList(lst);
+            Utility.Work.CurrentTechL = new TechList(lst, -1, "unused");
         }
 
         /// <summary>
@@ -310,47 +310,47 @@ namespace RefitCenter
         {
             List<EventItem> lst = new List<EventItem>
             {
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1936, 1, "Trans1", null, 1, "Truck tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1936, 2, "Arty0", null, 1, "Mortars introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1936, 2, "Weapon3", null, 1, "Foreign weapons introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1936, 3, "Tankc0", null, 2, "Armored car tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1936, 1, "Trans1", null, 1, "Truck tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1936, 2, "Arty0", null, 1, "Mortars introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1936, 2, "Weapon3", null, 1, "Foreign weapons introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1936, 3, "Tankc0", null, 2, "Armored car tech improved", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1937, 0, "Food0", null, 1, "Food introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1937, 0, "Troop1", null, 1, "Veteran troop tech introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1937, 1, "Arty3", null, 1, "Foreign artillery introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1937, 3, "Tankc1", null, 1, "Light tank tech introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1937, 1, "Trans3", null, 1, "Foreign transport introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1937, 0, "Food0", null, 1, "Food introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1937, 0, "Troop1", null, 1, "Veteran troop tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1937, 1, "Arty3", null, 1, "Foreign artillery introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1937, 3, "Tankc1", null, 1, "Light tank tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1937, 1, "Trans3", null, 1, "Foreign transport introduced", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1938, 0, "Arty0", null, 2, "Mortars tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1938, 2, "Weapon1", null, 2, "Rifle tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1938, 1, "Troop1", null, 2, "Veteran troop tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1938, 2, "Tankc3", null, 1, "Foreign tanks introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1938, 3, "Ammo0", null, 1, "Ammo introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1938, 0, "Arty0", null, 2, "Mortars tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1938, 2, "Weapon1", null, 2, "Rifle tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1938, 1, "Troop1", null, 2, "Veteran troop tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1938, 2, "Tankc3", null, 1, "Foreign tanks introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1938, 3, "Ammo0", null, 1, "Ammo introduced", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1939, 0, "Arty1", null, 1, "Field guns introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1939, 1, "Trans1", null, 2, "Truck tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1939, 2, "Troop3", null, 1, "Foreign troops introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1939, 3, "Weapon2", null, 1, "Machine gun tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1939, 0, "Arty1", null, 1, "Field guns introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1939, 1, "Trans1", null, 2, "Truck tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1939, 2, "Troop3", null, 1, "Foreign troops introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1939, 3, "Weapon2", null, 1, "Machine gun tech introduced", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1940, 0, "Arty1", null, 2, "Field guns tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1940, 3, "Troop2", null, 1, "Elite troop tech introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1940, 3, "Fuel0", null, 1, "Fuel introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1940, 0, "Arty1", null, 2, "Field guns tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1940, 3, "Troop2", null, 1, "Elite troop tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1940, 3, "Fuel0", null, 1, "Fuel introduced", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1941, 0, "Arty2", null, 1, "Artillery introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1941, 2, "Troop2", null, 2, "Elite troop tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1941, 2, "Trans2", null, 1, "Halftrack tech introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1941, 3, "Tankc1", null, 2, "Light tank tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1941, 0, "Arty2", null, 1, "Artillery introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1941, 2, "Troop2", null, 2, "Elite troop tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1941, 2, "Trans2", null, 1, "Halftrack tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1941, 3, "Tankc1", null, 2, "Light tank tech improved", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1942, 0, "Tankc2", null, 1, "Heavy tank tech introduced", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1942, 3, "Bible0", null, 1, "Spiritual needs introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1942, 0, "Tankc2", null, 1, "Heavy tank tech introduced", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1942, 3, "Bible0", null, 1, "Spiritual needs introduced", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1943, 1, "Trans2", null, 2, "Halftrack tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1943, 3, "Bible0", null, 2, "Spiritual needs improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1943, 1, "Trans2", null, 2, "Halftrack tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1943, 3, "Bible0", null, 2, "Spiritual needs improved", null),
 
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1944, 3, "Tankc2", null, 2, "Heavy tank tech improved", null),
-                new EventItem(EventItem.EType.TechImprove, Utility.Side.HQ, false, 1944, 0, "Arty2", null, 2, "Artillery tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1944, 3, "Tankc2", null, 2, "Heavy tank tech improved", null),
+                new EventItem(EventItem.EType.UPDATE_TECH, Utility.Side.WHITE, false, 1944, 0, "Arty2", null, 2, "Artillery tech improved", null),
             };
-            Utility.Work.Events = new EventList(lst);
+            Utility.Work.Events = new EventList(lst, -1);
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace RefitCenter
 
             CommodityList cl = new CommodityList();
             DoYearBaseProduction(cl, Utility.Work.CurrentTechL, aStartYear, true, true);
-            PlayerItem pi = new PlayerItem(Utility.Side.HQ, "Human", cl);
+            PlayerItem pi = new PlayerItem(Utility.Side.WHITE, "Human", cl);
             Utility.Work.Players.AddItem(pi);
             // Taken from the list rather than from pi, so the reference matches what the list
             // holds.
@@ -526,7 +526,7 @@ namespace RefitCenter
                 return;
             }
 
-            if (!Utility.Work.ReadFile(@"Scenarios\save.xml"))
+            if (!Utility.Work.ReadFile(@"Scenarios\save.xml", false))
             {
                 Utility.SoundManager.StartSound("Beep");
                 MessageBox.ShowError("LoadGameAction: Read Scenarios\\save.xml failed");
@@ -993,11 +993,11 @@ namespace RefitCenter
 
             ReloadSquares();
             // The doubling comes after the sound, so the sound is chosen from the undoubled share.
-            if (Utility.Work.mScenarioName == "Blitz" && tmpType == Unit.UnitType.Tank)
+            if (Utility.Work.mScenarioName == "Blitz" && tmpType == Unit.UnitType.TANK)
             {
                 lgain = lgain * 2;
             }
-            else if (Utility.Work.mScenarioName == "Siege" && tmpType == Unit.UnitType.Artillery)
+            else if (Utility.Work.mScenarioName == "Siege" && tmpType == Unit.UnitType.ARTY)
             {
                 lgain = lgain * 2;
             }
@@ -1090,7 +1090,7 @@ namespace RefitCenter
                 }
             }
 
-            mHumanPlayer = Utility.Work.Players.GetSide(Utility.Side.HQ);
+            mHumanPlayer = Utility.Work.Players.GetSide(Utility.Side.WHITE);
             SetSeasonYearLabels();
         }
 
@@ -1106,7 +1106,7 @@ namespace RefitCenter
             if (aR < 0)
                 return;
             Unit.UnitType unitType = DetermineNewUnitType(cl);
-            Unit newUnit = new Unit(new Point(aC * 150, aR * 150), unitType, Unit.Area.Local, cl);
+            Unit newUnit = new Unit(new Point(aC * 150, aR * 150), unitType, Unit.Area.LOCAL, cl);
             Utility.Work.Board.Squares[aR][aC].mUnit = newUnit;
             ReloadSquares();
         }
@@ -1125,7 +1125,7 @@ namespace RefitCenter
             List<string> choices = Utility.Work.CurrentTechL.GetAvailableForeignTypes();
             List<string> supports = Utility.Work.CurrentTechL.GetAvailableSupportTypes();
 
-            foreach (var item in ri.CommoditiesValue)
+            foreach (CommodityItem item in ri.CommoditiesValue)
             {
                 cl.AddItem(new CommodityItem(item));
             }
@@ -1201,7 +1201,7 @@ namespace RefitCenter
         }
 
         /// <summary>
-        /// Turns the year's result into a result string. Pass gives "Wreckage". A win after
+        /// Turns the year's result into a result string. WAR_LOST gives "Wreckage". A win after
         /// aInARow-1 earlier wins gives "Advantage", or "Won the War" once "Advantage" is on
         /// record. Repeated "Inconclusive" years before a defeat give "DEFEAT". From 1945, a win
         /// gives an armistice or "Won the War" and anything else gives "DEFEAT".
@@ -1209,10 +1209,10 @@ namespace RefitCenter
         private string GetStrategicProgress(int aInARow, Utility.GameEndType aEndType,
             VictoryProgressList aVictoryProgressL)
         {
-            if (aEndType == Utility.GameEndType.Pass)
+            if (aEndType == Utility.GameEndType.WAR_LOST)
                 return "Wreckage";
 
-            if (aEndType == Utility.GameEndType.Victory)
+            if (aEndType == Utility.GameEndType.CAMPAIGN_WON)
             {
                 // The count includes this year's entry, so cnt - 2 and cnt - 3 are the years
                 // before.
@@ -1238,14 +1238,14 @@ namespace RefitCenter
 
                     if (Utility.Work.mYear >= 1945)
                     {
-                        if (aEndType == Utility.GameEndType.Victory)
+                        if (aEndType == Utility.GameEndType.CAMPAIGN_WON)
                         {
                             if (adv)
                                 return "Favorable Armistice";
 
                             return "Harsh Armistice";
                         }
-                        // Cannot be reached, because this block only runs for a Victory.
+                        // Cannot be reached, because this block only runs for CAMPAIGN_WON.
                         return "DEFEAT";
                     }
                 }
@@ -1253,7 +1253,7 @@ namespace RefitCenter
                 return "VICTORY";
             }
 
-            if (aEndType == Utility.GameEndType.Defeat)
+            if (aEndType == Utility.GameEndType.CAMPAIGN_INCONCLUSIVE)
             {
                 int cnt = aVictoryProgressL.GetCount();
                 if (aInARow == 2 && cnt > 1 && aVictoryProgressL[cnt - 2].ResultValue == "Inconclusive")
@@ -1272,7 +1272,7 @@ namespace RefitCenter
                 }
             }
 
-            if (aEndType == Utility.GameEndType.Victory && (Utility.Work.mYear >= 1945))
+            if (aEndType == Utility.GameEndType.CAMPAIGN_WON && (Utility.Work.mYear >= 1945))
             {
                 return "Won the War";
             }

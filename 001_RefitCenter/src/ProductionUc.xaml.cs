@@ -70,7 +70,7 @@ namespace RefitCenter
                 }
                 // The cache key includes the row, so the same name at a different row gets its own
                 // bitmap key.
-                BitmapImage bm = CommodityItem.GetSquareBitmap(name, 40, name + curRow, out ratio);
+                BitmapImage bm = CommodityItem.GetSquareBitmap(name, 40, name + curRow, out ratio, false, false);
 
                 CommodityItem produced = aProductions.GetName(name);
                 CommodityItem avail = aSupply.GetName(name);

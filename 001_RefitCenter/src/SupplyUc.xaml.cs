@@ -1,5 +1,5 @@
 using RefitLib;
-using RefitLib.Utility;
+using static RefitLib.Utility;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -83,7 +83,7 @@ namespace RefitCenter
 			{
 				col += 2;
 			}
-			BitmapImage bmi = CommodityItem.GetSquareBitmap(ci.NameValue, 40, $"commod_{i}", out rot);
+			BitmapImage bmi = CommodityItem.GetSquareBitmap(ci.NameValue, 40, $"commod_{i}", out rot, false, false);
 			if (bmi == null)
 			{
 				return;

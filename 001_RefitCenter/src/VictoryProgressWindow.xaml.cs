@@ -23,7 +23,7 @@ namespace RefitCenter
 			progressLb.Items.Clear();
 			var hd = VictoryProgressItem.FillHeader();
 			progressLb.Items.Add(hd);
-			foreach (var item in victoryProgressL)
+			foreach (VictoryProgressItem item in victoryProgressL)
 			{
 				progressLb.Items.Add(item.FillLine());
 			}
