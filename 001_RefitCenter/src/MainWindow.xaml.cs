@@ -391,11 +391,10 @@ namespace RefitCenter
 
             int ydiff = (aYear - 1936) * 2;
 
-            // Only the count of this filtered list is used. The index is then applied to the full
-            // aTechL, so only the first Count entries of aTechL can be picked.
+            // The index is drawn over the introduced techs, so only those can lose or gain stock.
             var techL = aTechL.GetAllIntroOrProd();
             int randIdx = Utility.rnd.Next(techL.Count);
-            ci = aComL.GetName(aTechL[randIdx].NameValue);
+            ci = aComL.GetName(techL[randIdx].NameValue);
             // Items already at 0 are skipped, so the loss never drives a commodity negative.
             if (ci != null && ci.AmountValue > 0)
             {
@@ -407,7 +406,7 @@ namespace RefitCenter
             for (int lv = 0; lv < 3; lv++)
             {
                 randIdx = Utility.rnd.Next(techL.Count);
-                ci = aComL.GetName(aTechL[randIdx].NameValue);
+                ci = aComL.GetName(techL[randIdx].NameValue);
                 if (ci != null)
                 {
                     ci.AmountValue += 8 + ydiff;
@@ -629,7 +628,6 @@ namespace RefitCenter
             }
 
             int pixSize = ZoomLevelToPixSize();
-            map1.SetSquareSize(pixSize);
             map1.SetNumberVisibleRowsCols();
             if (aPos != null)
             {

@@ -142,6 +142,7 @@ namespace RefitLib
             mAllyProgress = aFrom.mAllyProgress;
 
             mSeason = aFrom.mSeason;
+            mMonth = aFrom.mMonth;
             mYear = aFrom.mYear;
             mProgressGoal = aFrom.mProgressGoal;
         }

@@ -13,6 +13,7 @@ namespace RefitLib.Tests
             WorkingValues saved = new WorkingValues();
             saved.mYear = 1939;
             saved.mSeason = 2;
+            saved.mMonth = 1;
             saved.mTurn = 7;
             saved.mFriendlyProgress = 42;
             saved.mScenarioName = "camp1938";
@@ -33,7 +34,7 @@ namespace RefitLib.Tests
             Assert.True(read.ReadFile(path, false));
             File.Delete(path);
 
-            Assert.Equal((1939, 2, 7, 42, "camp1938"), (read.mYear, read.mSeason, read.mTurn, read.mFriendlyProgress, read.mScenarioName));
+            Assert.Equal((1939, 2, 1, 7, 42, "camp1938"), (read.mYear, read.mSeason, read.mMonth, read.mTurn, read.mFriendlyProgress, read.mScenarioName));
             CommodityItem troop = read.GetHqList().GetName("Troop1");
             Assert.Equal((5, 9), (troop.AmountValue, troop.MaxValue));
             Unit unit = read.Board.GetSquare(2, 0).mUnit;
