@@ -610,7 +610,7 @@ namespace RefitCenter
         {
             int? cb = arg1 as int?;
 
-            // Not used. Only the size after the change matters.
+            // Not used.
             int oldPix = ZoomLevelToPixSize();
             Point? aPos = map1.GetBoardPtFromMousePosition();
 
@@ -627,7 +627,6 @@ namespace RefitCenter
                 return;
             }
 
-            int pixSize = ZoomLevelToPixSize();
             map1.SetNumberVisibleRowsCols();
             if (aPos != null)
             {
