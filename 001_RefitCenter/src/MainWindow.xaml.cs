@@ -134,11 +134,12 @@ namespace RefitCenter
         {
             CreateTechList();
             CreateEvents();
-            // Year, season and month are set before the event replay. The replay uses its own loop
-            // counters for the year and season it checks.
+            // Year, season, month and turn are set before the event replay. The replay uses its own
+            // loop counters for the year and season it checks.
             Utility.Work.mYear = aStartYear;
             Utility.Work.mSeason = 0;
             Utility.Work.mMonth = 0;
+            Utility.Work.mTurn = 0;
             UpdateStartingTechFromEvents(Utility.Work.Events, aStartYear);
             CreatePlayers(aStartYear);
             CreateSupplies(aStartYear);
@@ -550,9 +551,10 @@ namespace RefitCenter
                 // bonus reads it.
                 DetermineScenario();
                 SetProgressGoal(Utility.Work.mYear);
-                // Restarting the turn count resets the unit arrival and month timing for the new
-                // year.
+                // Restarting the turn and month counts resets the unit arrival and month timing for
+                // the new year.
                 Utility.Work.mTurn = 0;
+                Utility.Work.mMonth = 0;
                 SetProgressMinMax(0, Utility.Work.mProgressGoal);
                 UpdateWarProgress(25, 0);
                 Utility.Work.VictoryProgressL.AddItem(new VictoryProgressItem(Utility.Work.mYear, Utility.Work.mScenarioName, "In Progress", 0));
@@ -1282,7 +1284,7 @@ namespace RefitCenter
 
         /// <summary>
         /// Marks the game over. It applies all four seasons' events for the year, moves to next
-        /// year's season 0 and saves, so Load Game continues from the next year. The cover then
+        /// year's season 0, applies its events and saves, so Load Game continues from the next year. The cover then
         /// hides the board.
         /// </summary>
         private void GameEndCommon(string aStrategic, string reason)
@@ -1293,15 +1295,16 @@ namespace RefitCenter
             {
                 Utility.Work.Events.CheckEvents(map1.gc, lines, FillSupplyUcs, Utility.Work.mYear, i);
             }
+
+            // The year moves on before the save, so a saved finished game already holds the next
+            // year and the tech of its season 0.
+            Utility.Work.mYear++;
+            Utility.Work.mSeason = 0;
+            Utility.Work.Events.CheckEvents(map1.gc, lines, FillSupplyUcs, Utility.Work.mYear, 0);
             if (lines.Count > 0)
             {
                 MessageBox.ShowF("Messages", lines, ReportFont, false, System.Windows.Forms.MessageBoxButtons.OK, null);
             }
-
-            // The year moves on before the save, so a saved finished game already holds the next
-            // year.
-            Utility.Work.mYear++;
-            Utility.Work.mSeason = 0;
 
             SaveGameAction(null);
             List<ResultLine> results = EndGameHeaderLines(aStrategic, reason);
@@ -1423,17 +1426,17 @@ namespace RefitCenter
         }
 
         /// <summary>
-        /// Scroll step per button: a fifth of the visible rows or columns, or half for the double
-        /// buttons. It returns false when the view has already passed the edge in that direction.
+        /// Scroll step per button: a fifth of the visible rows or columns but at least one, or half
+        /// for the double buttons. It returns false when the view has already passed the edge in that direction.
         /// The view can still go one step past the edge, since the step itself is not clamped.
         /// </summary>
         private bool OutofBoundsCheckHandler(SquareDisplayBoardUc.ScrollType aStype, out int xdir, out int ydir)
         {
             xdir = 0;
             ydir = 0;
-            int qcols = map1.NumVisibleCols / 5;
+            int qcols = Math.Max(1, map1.NumVisibleCols / 5);
             int hcols = map1.NumVisibleCols / 2;
-            int qrows = map1.NumVisibleRows / 5;
+            int qrows = Math.Max(1, map1.NumVisibleRows / 5);
             int hrows = map1.NumVisibleRows / 2;
 
             if (aStype == SquareDisplayBoardUc.ScrollType.UP_RIGHT_DOUBLE ||
