@@ -1284,8 +1284,8 @@ namespace RefitCenter
 
         /// <summary>
         /// Marks the game over. It applies all four seasons' events for the year, moves to next
-        /// year's season 0, applies its events and saves, so Load Game continues from the next year. The cover then
-        /// hides the board.
+        /// year's season 0, applies its events and saves, so Load Game continues from the next
+        /// year. The cover then hides the board.
         /// </summary>
         private void GameEndCommon(string aStrategic, string reason)
         {
@@ -1427,7 +1427,8 @@ namespace RefitCenter
 
         /// <summary>
         /// Scroll step per button: a fifth of the visible rows or columns but at least one, or half
-        /// for the double buttons. It returns false when the view has already passed the edge in that direction.
+        /// for the double buttons. It returns false when the view has already passed the edge in
+        /// that direction.
         /// The view can still go one step past the edge, since the step itself is not clamped.
         /// </summary>
         private bool OutofBoundsCheckHandler(SquareDisplayBoardUc.ScrollType aStype, out int xdir, out int ydir)
