@@ -26,6 +26,7 @@ namespace RefitCenter
             int maxCols = 4;   
             int curRow = 0;
             int curCol = 0;
+            int spareCol = 0;
 
             // A name present in both lists gets a single tile, so production and supply for it
             // share one tile.
@@ -46,8 +47,8 @@ namespace RefitCenter
                 }
             }
 
-            // Sorting fixes the order in which tiles are added, which decides which names are
-            // handled before the loop can stop.
+            // Sorting fixes the order in which tiles are added, which decides which cell of row 3
+            // each name with no entry takes.
             productions.Sort();
 
             // This also removes the two design-time tiles declared in the XAML.
@@ -59,9 +60,9 @@ namespace RefitCenter
                 var entry = Utility.Entries.Find(x => x.Key == name);
                 if (entry == null)
                 {
-                    // Names with no entry all go to row 3, column 0.
+                    // Names with no entry take the cells of row 3 in turn, from column 0.
                     curRow = 3;
-                    curCol = 0;
+                    curCol = spareCol++;
                 }
                 else
                 {
@@ -92,8 +93,8 @@ namespace RefitCenter
                 Grid.SetRow(puc, curRow);
                 Grid.SetColumn(puc, curCol);
 
-                // Only the stop check uses this advance. A tile placed at row 3, column 3 makes
-                // curRow 4, and the method returns, so later names get no tile.
+                // Each tile takes its cell from its entry or from row 3, so the advance wraps at the
+                // end of the grid and a tile at row 3, column 3 does not stop the later names.
                 curCol++;
                 if (curCol >= maxCols)
                 {
@@ -101,7 +102,7 @@ namespace RefitCenter
                     curRow++;
                     if (curRow >= maxRows)
                     {
-                        return;
+                        curRow = 0;
                     }
                 }
             }

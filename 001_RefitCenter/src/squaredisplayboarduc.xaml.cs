@@ -95,7 +95,9 @@ namespace RefitCenter
 
         internal System.Drawing.Point? GetBoardPtFromMousePosition()
         {
-            System.Drawing.Point p = RefitLib.Utility.ToDrawingPoint(GetMousePosition());
+            // Measured from the whole control, like the mouse events, since the cell lookup takes
+            // off the corner button's size.
+            System.Drawing.Point p = RefitLib.Utility.ToDrawingPoint(Mouse.GetPosition(this));
             System.Drawing.Point? dPt = GetDisplayRCByMousePosition(p);
             if (!dPt.HasValue)
             {
@@ -473,9 +475,9 @@ namespace RefitCenter
 
         public void RedrawGroupSquares(Action<RectCanvas, int, int, int, int, bool> aDrawSquare, int aSBoardX, int aSBoardY, int aEBoardX, int aEBoardY)
         {
-            for (int r = aSBoardY; r < aEBoardY + this.NumVisibleRows; r++)
+            for (int r = aSBoardY; r <= aEBoardY; r++)
             {
-                for (int c = aSBoardX; c < aEBoardX + this.NumVisibleCols; c++)
+                for (int c = aSBoardX; c <= aEBoardX; c++)
                 {
                     DrawBoardSquare(aDrawSquare, this.gc, r, c, true);
                 }
@@ -560,23 +562,25 @@ namespace RefitCenter
         /// </summary>
         public bool DrawCoordIsOffScreen(int aDrawRow, int aDrawCol)
         {
-            // Index NumVisibleRows or NumVisibleCols itself counts as on screen; only values past
-            // it, or negative ones, are off screen.
-            return (aDrawRow < 0 || aDrawRow > this.NumVisibleRows) || (aDrawCol < 0 || aDrawCol > this.NumVisibleCols);
+            // The drawing loops stop below NumVisibleRows and NumVisibleCols, so those indexes,
+            // larger ones and negative ones are off screen.
+            return (aDrawRow < 0 || aDrawRow >= this.NumVisibleRows) || (aDrawCol < 0 || aDrawCol >= this.NumVisibleCols);
         }
 
         private void mainGrid_DragEnter(object sender, DragEventArgs e)
         {
             // Data without "myFormat", or a drag that starts from this same grid, is refused
-            // before it can reach Drop.
+            // before it can reach Drop. DragOver applies the same refusal at every move.
             if (!e.Data.GetDataPresent("myFormat") || sender == e.Source)
             {
                 e.Effects = DragDropEffects.None;
+                e.Handled = true;
             }
         }
 
         private void mainGrid_DragOver(object sender, DragEventArgs e)
         {
+            mainGrid_DragEnter(sender, e);
             GetBoardPtFromMousePosition();
         }
     }
