@@ -216,11 +216,13 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter file = new StreamWriter(fileName);
+                using (StreamWriter file = new StreamWriter(fileName))
+                {
 
-                file.Write(ToXML());
+                    file.Write(ToXML());
 
-                file.Close();
+                    file.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -240,12 +242,15 @@ namespace RefitLib
         {
             try
             {
-                StreamReader file = new StreamReader(fileName);
+                string xmlStr;
+                using (StreamReader file = new StreamReader(fileName))
+                {
 
-                // https://stackoverflow.com/questions/5552078/c-sharp-textreader-read-all-stream-as-string/5552082
-                string xmlStr = file.ReadToEnd();
+                    // https://stackoverflow.com/questions/5552078/c-sharp-textreader-read-all-stream-as-string/5552082
+                    xmlStr = file.ReadToEnd();
 
-                file.Close();
+                    file.Close();
+                }
 
                 AtlantisLocSettingItem alss = FromXML(xmlStr);
                 Set(alss);

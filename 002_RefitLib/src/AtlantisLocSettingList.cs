@@ -103,16 +103,17 @@ namespace RefitLib
             mIslandSize = aIslandSize;
         }
         /// <summary>
-        /// aFrom must not be null. mTheList is replaced before aFrom is read, so a throw here
-        /// leaves this list empty.
+        /// aFrom must not be null. The copy is built before mTheList is replaced, so a throw here
+        /// leaves this list as it was.
         /// </summary>
         public void Set(AtlantisLocSettingList aFrom)
         {
-            mTheList = new List<AtlantisLocSettingItem>();
+            List<AtlantisLocSettingItem> lst = new List<AtlantisLocSettingItem>();
             foreach (AtlantisLocSettingItem ent in aFrom.mTheList)
             {
-                mTheList.Add(new AtlantisLocSettingItem(ent));
+                lst.Add(new AtlantisLocSettingItem(ent));
             }
+            mTheList = lst;
             mCurIdx = aFrom.mCurIdx;
             mDescription = aFrom.mDescription;
             mIslandSize = aFrom.mIslandSize;
@@ -420,11 +421,13 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter file = new StreamWriter(fileName);
+                using (StreamWriter file = new StreamWriter(fileName))
+                {
 
-                file.Write(ToXML());
+                    file.Write(ToXML());
 
-                file.Close();
+                    file.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -444,12 +447,15 @@ namespace RefitLib
         {
             try
             {
-                StreamReader file = new StreamReader(fileName);
+                string xmlStr;
+                using (StreamReader file = new StreamReader(fileName))
+                {
 
-                // https://stackoverflow.com/questions/5552078/c-sharp-textreader-read-all-stream-as-string/5552082
-                string xmlStr = file.ReadToEnd();
+                    // https://stackoverflow.com/questions/5552078/c-sharp-textreader-read-all-stream-as-string/5552082
+                    xmlStr = file.ReadToEnd();
 
-                file.Close();
+                    file.Close();
+                }
 
                 AtlantisLocSettingList alss = FromXML(xmlStr);
                 Set(alss);

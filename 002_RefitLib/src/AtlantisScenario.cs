@@ -122,7 +122,7 @@ namespace RefitLib
         }
         public AtlantisScenarioItem GetItem(int idx)
         {
-            if (idx >= mTheList.Count)
+            if (idx < 0 || idx >= mTheList.Count)
                 return null;
             return mTheList[idx];
         }
@@ -269,9 +269,11 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter objReader = new StreamWriter(fileName);
-                objReader.Write(ToXML());
-                objReader.Close();
+                using (StreamWriter objReader = new StreamWriter(fileName))
+                {
+                    objReader.Write(ToXML());
+                    objReader.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -287,9 +289,11 @@ namespace RefitLib
             string xml = null;
             try
             {
-                StreamReader objReader = new StreamReader(fileName);
-                xml = objReader.ReadToEnd();
-                objReader.Close();
+                using (StreamReader objReader = new StreamReader(fileName))
+                {
+                    xml = objReader.ReadToEnd();
+                    objReader.Close();
+                }
                 AtlantisScenarioList obj = FromXML(xml);
                 // An empty file makes FromXML return null. Set then throws on the null, and the
                 // catch below turns that into false. Set is only reached after a full parse, so a
@@ -417,8 +421,8 @@ namespace RefitLib
         }
         /// <summary>
         /// Rewinds a saved scenario file to its first stage: stage index 0, evacuated high mark 0,
-        /// and setup equal to stage 0. Returns false with aErrmsg set if reading or writing fails,
-        /// and the file is left as it was when the read fails.
+        /// and setup equal to stage 0. Returns false with aErrmsg set if reading or writing fails
+        /// or the file holds no stage, and the file is left as it was when the read fails.
         /// </summary>
         public static bool ResetSettings(string aSettingsFile, out string aErrmsg)
         {
@@ -428,6 +432,12 @@ namespace RefitLib
             {
                 aErrmsg = "ResetSettings: Unable to read '" +
                 aSettingsFile + "' settings file.";
+                return false;
+            }
+
+            if (curSettings[0] == null)
+            {
+                aErrmsg = "ResetSettings: '" + aSettingsFile + "' settings file holds no stage.";
                 return false;
             }
 
@@ -718,9 +728,11 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter objReader = new StreamWriter(fileName);
-                objReader.Write(ToXML());
-                objReader.Close();
+                using (StreamWriter objReader = new StreamWriter(fileName))
+                {
+                    objReader.Write(ToXML());
+                    objReader.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -734,9 +746,11 @@ namespace RefitLib
             string xml = null;
             try
             {
-                StreamReader objReader = new StreamReader(fileName);
-                xml = objReader.ReadToEnd();
-                objReader.Close();
+                using (StreamReader objReader = new StreamReader(fileName))
+                {
+                    xml = objReader.ReadToEnd();
+                    objReader.Close();
+                }
                 // An empty file makes FromXML return null, so Set throws and ReadFile returns
                 // false with this item unchanged.
                 AtlantisScenarioItem obj = FromXML(xml);

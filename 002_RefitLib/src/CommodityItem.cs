@@ -267,9 +267,10 @@ namespace RefitLib {
     /// </summary>
     public bool WriteFile(string fileName) {
       try {
-        StreamWriter sw = new StreamWriter(fileName);
-        sw.Write(ToXML());
-        sw.Close();
+        using (StreamWriter sw = new StreamWriter(fileName)) {
+          sw.Write(ToXML());
+          sw.Close();
+        }
       }
       catch (Exception ex) {
         logger.Info("WriteFile: Got exception '" + ex + "'");
@@ -280,9 +281,11 @@ namespace RefitLib {
     // This will wipe out any changes of this instance
     public bool ReadFile(string fileName) {
       try {
-        StreamReader sr = new StreamReader(fileName);
-        string xml = sr.ReadToEnd();
-        sr.Close();
+        string xml;
+        using (StreamReader sr = new StreamReader(fileName)) {
+          xml = sr.ReadToEnd();
+          sr.Close();
+        }
         CommodityItem temp = FromXML(xml);
         Set(temp);
       }

@@ -95,10 +95,11 @@ namespace RefitLib {
     }
 
     public void Set(CommodityList aFrom) {
-      mTheList = new List<CommodityItem>();
+      List<CommodityItem> lst = new List<CommodityItem>();
       foreach (CommodityItem x in aFrom.mTheList) {
-        mTheList.Add(new CommodityItem(x));
+        lst.Add(new CommodityItem(x));
       }
+      mTheList = lst;
       mCurIdx = aFrom.mCurIdx;
     }
 
@@ -350,9 +351,10 @@ namespace RefitLib {
     /// </summary>
     public bool WriteFile(string fileName) {
       try {
-        StreamWriter sw = new StreamWriter(fileName);
-        sw.Write(ToXML());
-        sw.Close();
+        using (StreamWriter sw = new StreamWriter(fileName)) {
+          sw.Write(ToXML());
+          sw.Close();
+        }
       } catch (Exception exc) {
         logger.Info("WriteFile: Got exception '" + exc + "'");
         return false;
@@ -366,9 +368,11 @@ namespace RefitLib {
     /// </summary>
     public bool ReadFile(string fileName) {
       try {
-        StreamReader sr = new StreamReader(fileName);
-        string xml = sr.ReadToEnd();
-        sr.Close();
+        string xml;
+        using (StreamReader sr = new StreamReader(fileName)) {
+          xml = sr.ReadToEnd();
+          sr.Close();
+        }
         CommodityList buf = FromXML(xml);
         Set(buf);
       } catch (Exception exc) {

@@ -224,9 +224,10 @@ namespace RefitLib {
     /// </summary>
     public bool WriteFile(string fileName) {
       try {
-        StreamWriter sw = new StreamWriter(fileName);
-        sw.Write(ToXML());
-        sw.Close();
+        using (StreamWriter sw = new StreamWriter(fileName)) {
+          sw.Write(ToXML());
+          sw.Close();
+        }
       } catch (Exception exc) {
         logger.Info("WriteFile: Got exception '" + exc + "'");
         return false;
@@ -239,9 +240,11 @@ namespace RefitLib {
     /// </summary>
     public bool ReadFile(string fileName) {
       try {
-        StreamReader sr = new StreamReader(fileName);
-        string xml = sr.ReadToEnd();
-        sr.Close();
+        string xml;
+        using (StreamReader sr = new StreamReader(fileName)) {
+          xml = sr.ReadToEnd();
+          sr.Close();
+        }
         EventItem buf = FromXML(xml);
         Set(buf);
       } catch (Exception exc) {

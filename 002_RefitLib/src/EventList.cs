@@ -120,7 +120,7 @@ namespace RefitLib {
         /// <summary>Accesses one item in the List using zero offset into the List</summary>
         /// <param name="idx">index into the mTheList list, from 0 to GetCount()</param>
         public EventItem GetItem(int idx) {
-            return (idx < mTheList.Count) ? mTheList[idx] : null;
+            return (idx >= 0 && idx < mTheList.Count) ? mTheList[idx] : null;
         } // -- End of GetItem
 
         /// <summary>Remove the item at the specified index</summary>
@@ -374,9 +374,10 @@ namespace RefitLib {
             // The false argument overwrites any existing file. Any exception, including the
             // wrapped one from ToXML, is logged at Info and turned into a false return.
             try {
-                StreamWriter sw = new StreamWriter(fileName, false);
-                sw.Write(ToXML());
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName, false)) {
+                    sw.Write(ToXML());
+                    sw.Close();
+                }
             }
             catch (Exception ex) {
                 logger.Info("WriteFile: Got exception '"+ex+"'" );
@@ -391,9 +392,11 @@ namespace RefitLib {
             // That exception is caught here, so an empty file returns false and leaves this list
             // unchanged.
             try {
-                StreamReader sr = new StreamReader(fileName);
-                string xml = sr.ReadToEnd();
-                sr.Close();
+                string xml;
+                using (StreamReader sr = new StreamReader(fileName)) {
+                    xml = sr.ReadToEnd();
+                    sr.Close();
+                }
                 EventList xxx = FromXML(xml);
                 this.Set(xxx);
             }

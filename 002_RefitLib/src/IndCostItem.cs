@@ -183,9 +183,10 @@ namespace RefitLib {
             try {
                 // The false argument overwrites an existing file. Failures, including the wrapped
                 // exception from ToXML, are logged at Info and returned as false.
-                StreamWriter sw = new StreamWriter(fileName, false);
-                sw.Write(ToXML());
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName, false)) {
+                    sw.Write(ToXML());
+                    sw.Close();
+                }
             }
             catch (Exception ex) {
                 logger.Info("WriteFile: Got exception '"+ex+"'" );
@@ -199,9 +200,11 @@ namespace RefitLib {
             // An empty file gives null from FromXML, and Set(null) then throws. That is caught
             // here, so the method returns false and this item keeps its values.
             try {
-                StreamReader sr = new StreamReader(fileName);
-                string xml = sr.ReadToEnd();
-                sr.Close();
+                string xml;
+                using (StreamReader sr = new StreamReader(fileName)) {
+                    xml = sr.ReadToEnd();
+                    sr.Close();
+                }
                 IndCostItem xxx = FromXML(xml);
                 this.Set(xxx);
             }

@@ -105,12 +105,13 @@ namespace RefitLib
         public void Set(IndCostList aFrom)
         {
             // ReadFile also uses this to take over a freshly read list. A null aFrom throws, which
-            // ReadFile reports as false.
-            mTheList = new List<IndCostItem>();
+            // ReadFile reports as false, before mTheList is replaced.
+            List<IndCostItem> lst = new List<IndCostItem>();
             foreach (IndCostItem Item in aFrom.mTheList)
             {
-                mTheList.Add(new IndCostItem(Item));
+                lst.Add(new IndCostItem(Item));
             }
+            mTheList = lst;
             mCurIdx = aFrom.mCurIdx;
             mHeader = aFrom.mHeader;
         }
@@ -472,9 +473,11 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter sw = new StreamWriter(fileName);
-                sw.Write(ToXML());
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName))
+                {
+                    sw.Write(ToXML());
+                    sw.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -489,9 +492,12 @@ namespace RefitLib
         {
             try
             {
-                StreamReader sr = new StreamReader(fileName);
-                string xml = sr.ReadToEnd();
-                sr.Close();
+                string xml;
+                using (StreamReader sr = new StreamReader(fileName))
+                {
+                    xml = sr.ReadToEnd();
+                    sr.Close();
+                }
                 // Empty file text gives null here, which Set does not accept, so that case also
                 // ends in false.
                 IndCostList LocalCopy = FromXML(xml);

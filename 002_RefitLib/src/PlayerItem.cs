@@ -184,9 +184,11 @@ namespace RefitLib
         {
             try
             {
-                StreamWriter sw = new StreamWriter(fileName);
-                sw.Write(ToXML());
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName))
+                {
+                    sw.Write(ToXML());
+                    sw.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -201,9 +203,12 @@ namespace RefitLib
         {
             try
             {
-                StreamReader sr = new StreamReader(fileName);
-                string xml = sr.ReadToEnd();
-                sr.Close();
+                string xml;
+                using (StreamReader sr = new StreamReader(fileName))
+                {
+                    xml = sr.ReadToEnd();
+                    sr.Close();
+                }
                 // Empty file text gives null here, which Set does not accept, so ReadFile then
                 // returns false.
                 PlayerItem LocalCopy = FromXML(xml);

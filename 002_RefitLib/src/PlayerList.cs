@@ -111,9 +111,10 @@ namespace RefitLib
         /// </summary>
         public void Set( PlayerList aFrom )
         {
-            mTheList = new List<PlayerItem>();
+            List<PlayerItem> lst = new List<PlayerItem>();
             foreach( PlayerItem item in aFrom.mTheList )
-                mTheList.Add( new PlayerItem( item ) );
+                lst.Add( new PlayerItem( item ) );
+            mTheList = lst;
 
             mCurIdx  = aFrom.mCurIdx ;
             mHeader  = aFrom.mHeader ;

@@ -33,7 +33,7 @@ namespace RefitLib {
     }
 
     public void SetHelpLines(out string aHelp1, out string aHelp2) {
-      aHelp1 = CoordStr() + "] " + (mUnit?.ToString() ?? "No unit present");
+      aHelp1 = "[" + CoordStr() + "] " + (mUnit?.ToString() ?? "No unit present");
       aHelp2 = "";
     }
 

@@ -122,10 +122,11 @@ namespace RefitLib
              * somehow mTheList = aTheList; leads to connecting of the mThList within them both, and then txDel ruins the base.
              * 
              * */
-            mTheList = new List<TechItem> ();
+            List<TechItem> lst = new List<TechItem> ();
             foreach (TechItem item in aFrom.mTheList) {
-                mTheList.Add (new TechItem(item));
+                lst.Add (new TechItem(item));
             }
+            mTheList = lst;
             mCurIdx = aFrom.mCurIdx;
             mHeader = aFrom.mHeader;
         }
@@ -409,9 +410,10 @@ namespace RefitLib
         {
             try {
                 // StreamWriter replaces any existing file of that name.
-                StreamWriter OutFile = new StreamWriter (fileName);
-                OutFile.Write (ToXML ());
-                OutFile.Close ();
+                using (StreamWriter OutFile = new StreamWriter (fileName)) {
+                    OutFile.Write (ToXML ());
+                    OutFile.Close ();
+                }
             }
             catch (Exception e) {
                 // Failures, including an exception from ToXML, are reported only through the false

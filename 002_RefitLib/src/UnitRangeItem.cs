@@ -237,7 +237,7 @@ namespace RefitLib
             sb.AppendLine ();
             // A null or empty commodity list gives a single line instead of entries.
             if (mCommodities == null || mCommodities.GetCount() < 1) {
-                sb.Append (aIndent + "    mCommodities is null or empty");
+                sb.AppendLine (aIndent + "    mCommodities is null or empty");
             } else {
                 sb.AppendLine (aIndent
                                 + "    mCommodities (Count=" + mCommodities.GetCount () + "):");
@@ -316,9 +316,10 @@ namespace RefitLib
         {
             try {
                 // Replaces any existing file; failures come back only as false with an Info log.
-                StreamWriter OutFile = new StreamWriter (fileName);
-                OutFile.Write (ToXML ());
-                OutFile.Close ();
+                using (StreamWriter OutFile = new StreamWriter (fileName)) {
+                    OutFile.Write (ToXML ());
+                    OutFile.Close ();
+                }
             }
             catch (Exception e) {
                 logger.Info ("WriteFile: Got exception '" + e + "'");

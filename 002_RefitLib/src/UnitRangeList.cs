@@ -79,12 +79,13 @@ namespace RefitLib {
       }
 
       public void Set(UnitRangeList aFrom) {
-         // The new list is assigned before aFrom is read, so a null aFrom leaves this object with
-         // an empty list before the exception.
-         mTheList = new List<UnitRangeItem>();
+         // The copy is built before mTheList is replaced, so a null aFrom throws with this object
+         // unchanged.
+         List<UnitRangeItem> lst = new List<UnitRangeItem>();
          foreach (UnitRangeItem aItem in aFrom.mTheList) {
-            mTheList.Add(new UnitRangeItem(aItem));
+            lst.Add(new UnitRangeItem(aItem));
          }
+         mTheList = lst;
          mCurIdx = aFrom.mCurIdx;
          mHeader = aFrom.mHeader;
       }
@@ -100,7 +101,7 @@ namespace RefitLib {
       public int GetCount() { return mTheList.Count; }
 
       public UnitRangeItem GetItem(int idx) {
-         if (idx >= mTheList.Count) {
+         if (idx < 0 || idx >= mTheList.Count) {
             return null;
          }
          return mTheList[idx];
@@ -301,9 +302,10 @@ namespace RefitLib {
       public bool WriteFile(string fileName) {
          try {
             // The file name is resolved against the working directory when relative.
-            StreamWriter  sw = new StreamWriter(fileName);
-            sw.Write(ToXML());
-            sw.Close();
+            using (StreamWriter  sw = new StreamWriter(fileName)) {
+               sw.Write(ToXML());
+               sw.Close();
+            }
          } catch (Exception xcp) {
             logger.Info("WriteFile: Got exception '" + xcp + "'");
             return false;
@@ -313,13 +315,14 @@ namespace RefitLib {
 
       public bool ReadFile(string fileName) {
          try {
-            StreamReader  sr = new StreamReader(fileName);
-            string xml = sr.ReadToEnd();
-            sr.Close();
+            string xml;
+            using (StreamReader  sr = new StreamReader(fileName)) {
+               xml = sr.ReadToEnd();
+               sr.Close();
+            }
             UnitRangeList  bup = FromXML(xml);
-            // An empty file makes FromXML return null, so Set throws and false is returned. Set
-            // has already replaced mTheList with an empty list before it reads the source, so this
-            // object loses its items while keeping its index and header.
+            // An empty file makes FromXML return null, so Set throws and false is returned with
+            // this object unchanged.
             Set(bup);
          } catch (Exception xcp) {
             logger.Info("ReadFile: Got exception '" + xcp + "'");

@@ -266,9 +266,11 @@ namespace RefitLib
             try
             {
                 // StreamWriter overwrites any existing file of this name.
-                StreamWriter sw = new StreamWriter(fileName);
-                sw.Write(ToXML());
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(fileName))
+                {
+                    sw.Write(ToXML());
+                    sw.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -285,9 +287,12 @@ namespace RefitLib
         {
             try
             {
-                StreamReader sr = new StreamReader(fileName);
-                string sa = sr.ReadToEnd();
-                sr.Close();
+                string sa;
+                using (StreamReader sr = new StreamReader(fileName))
+                {
+                    sa = sr.ReadToEnd();
+                    sr.Close();
+                }
                 // An empty file makes FromXML return null, so Set(d) throws and ReadFile returns
                 // false. Fields are only overwritten after a full successful parse.
                 VictoryProgressItem d = FromXML(sa);

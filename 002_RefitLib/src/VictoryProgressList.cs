@@ -64,12 +64,13 @@ namespace RefitLib
 
     public void Set(VictoryProgressList aFrom)
     {
-      mTheList = new List<VictoryProgressItem>();
+      // A null aFrom throws here, before mTheList is replaced.
+      List<VictoryProgressItem> lst = new List<VictoryProgressItem>();
       foreach( VictoryProgressItem x in aFrom.mTheList)
       {
-        mTheList.Add(new VictoryProgressItem(x));
+        lst.Add(new VictoryProgressItem(x));
       }
-      // A null aFrom throws here, after mTheList has already been replaced by an empty list.
+      mTheList = lst;
       mCurIdx = aFrom.mCurIdx;
     }
 
@@ -320,9 +321,11 @@ namespace RefitLib
       try
       {
         // Any failure, including one wrapped by ToXML, is logged at Info and reported as false.
-        System.IO.StreamWriter sw1 = new System.IO.StreamWriter(fileName);
-        sw1.Write(this.ToXML());
-        sw1.Close();
+        using (System.IO.StreamWriter sw1 = new System.IO.StreamWriter(fileName))
+        {
+          sw1.Write(this.ToXML());
+          sw1.Close();
+        }
       }
       catch (Exception e)
       {
@@ -336,9 +339,12 @@ namespace RefitLib
     {
       try
       {
-        System.IO.StreamReader sr1 = new System.IO.StreamReader(fileName);
-        string xml = sr1.ReadToEnd();
-        sr1.Close();
+        string xml;
+        using (System.IO.StreamReader sr1 = new System.IO.StreamReader(fileName))
+        {
+          xml = sr1.ReadToEnd();
+          sr1.Close();
+        }
         // An empty file makes FromXML return null, so Set throws and false is returned.
         VictoryProgressList aItem = FromXML(xml);
         this.Set(aItem);

@@ -225,11 +225,12 @@ namespace RefitLib
         public bool WriteFile(String fileName)
         {
             try {
-                // The writer is closed only on success; after an exception the file handle stays
-                // open until finalization.
-                StreamWriter fileStream = new StreamWriter(fileName);
-                fileStream.Write(ToXML());
-                fileStream.Close();
+                // The writer is closed after an exception too. The file is opened before ToXML
+                // runs, so a serialization failure leaves it empty.
+                using (StreamWriter fileStream = new StreamWriter(fileName)) {
+                    fileStream.Write(ToXML());
+                    fileStream.Close();
+                }
             } catch (Exception Exception) {
                 // Failures are logged at Info level and reported only through the false return.
                 logger.Info("WriteFile: Got exception '" + Exception + "'");
@@ -244,9 +245,11 @@ namespace RefitLib
         {
             WorkingValues wv;
             try {
-                StreamReader sr = new StreamReader(fileName);
-                String xml = sr.ReadToEnd();
-                sr.Close();
+                String xml;
+                using (StreamReader sr = new StreamReader(fileName)) {
+                    xml = sr.ReadToEnd();
+                    sr.Close();
+                }
                 // An empty file gives a null result, and Set then throws on it, so an empty save
                 // also returns false.
                 wv = FromXML(xml);
