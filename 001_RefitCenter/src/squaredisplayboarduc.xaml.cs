@@ -95,9 +95,7 @@ namespace RefitCenter
 
         internal System.Drawing.Point? GetBoardPtFromMousePosition()
         {
-            // Measured from the whole control, like the mouse events, since the cell lookup takes
-            // off the corner button's size.
-            System.Drawing.Point p = RefitLib.Utility.ToDrawingPoint(Mouse.GetPosition(this));
+            System.Drawing.Point p = RefitLib.Utility.ToDrawingPoint(GetMousePosition());
             System.Drawing.Point? dPt = GetDisplayRCByMousePosition(p);
             if (!dPt.HasValue)
             {
@@ -500,7 +498,9 @@ namespace RefitCenter
 
         public System.Windows.Point GetMousePosition()
         {
-            return Mouse.GetPosition(gc);
+            // Measured from the whole control, like the mouse events, since the cell lookup takes
+            // off the corner button's size.
+            return Mouse.GetPosition(this);
         }
         //get the display column and row of the cell the mouse is currently in
         public System.Drawing.Point? GetDisplayRCByMousePosition(System.Drawing.Point p)
