@@ -9,11 +9,11 @@ namespace RefitLib.Tests
         private static string ProgramFolder()
         {
             DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "001_RefitCenter")))
+            while (!Directory.Exists(Path.Combine(dir.FullName, "RefitCenter")))
             {
                 dir = dir.Parent;
             }
-            return Path.Combine(dir.FullName, "001_RefitCenter");
+            return Path.Combine(dir.FullName, "RefitCenter");
         }
 
         [Fact]
