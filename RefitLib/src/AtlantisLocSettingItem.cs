@@ -104,7 +104,7 @@ namespace RefitLib
             return aValue.ToString();
         }
         /// <summary>
-        /// Leaves out the subtype; TERSE logging prints exactly this text.
+        /// Leaves out the subtype; ONELINER logging prints exactly this text.
         /// </summary>
         public override string ToString()
         {
@@ -136,9 +136,9 @@ namespace RefitLib
             if (!IdLibrary.WithinLoggerLevel(logger, aLevel)) { return ""; }
             StringBuilder s = new StringBuilder();
 
-            // TERSE gives a single line with no trailing newline. Every other depth gives the
+            // ONELINER gives a single line with no trailing newline. Every other depth gives the
             // multi-line block, which ends in a newline.
-            if (aDepth == LogDocDepth.TERSE)
+            if (aDepth == LogDocDepth.ONELINER)
             {
                 s.Append(aIndent + aHeader + " " + ToString());
                 return s.ToString();
@@ -309,7 +309,7 @@ namespace RefitLib
                 logger.Info("");
 
                 fi2.Logit(LogLevel.Info, "", "Tester: Logit without indent:", LogDocDepth.FULL);
-                fi3.Logit(LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.TERSE);
+                fi3.Logit(LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.ONELINER);
             }
             catch (Exception ex)
             {

@@ -322,7 +322,7 @@ namespace RefitLib
             if (!IdLibrary.WithinLoggerLevel(logger, aLevel)) { return ""; }
             StringBuilder s = new StringBuilder();
 
-            if (aDepth == LogDocDepth.TERSE)
+            if (aDepth == LogDocDepth.ONELINER)
             {
                 s.Append(aIndent + aHeader + " AtlantisLocSettingList. CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + ":");
                 return s.ToString();
@@ -340,17 +340,17 @@ namespace RefitLib
                     case LogDocDepth.FULL: // Let next level handle it.
                         logStr = mTheList[i].LogitDetailToString(aLevel, aIndent + "    ", "[" + i + "]:", aDepth);
                         break;
-                    case LogDocDepth.BODY:
-                        logStr = mTheList[i].LogitDetailToString(aLevel, aIndent + "    ", "[" + i + "]:", LogDocDepth.NONSUBCLASS);
+                    case LogDocDepth.DETAIL:
+                        logStr = mTheList[i].LogitDetailToString(aLevel, aIndent + "    ", "[" + i + "]:", LogDocDepth.SUMMARY);
                         break;
-                    case LogDocDepth.NONSUBCLASS:
-                        logStr = mTheList[i].LogitDetailToString(aLevel, aIndent + "    ", "[" + i + "]:", LogDocDepth.TERSE);
+                    case LogDocDepth.SUMMARY:
+                        logStr = mTheList[i].LogitDetailToString(aLevel, aIndent + "    ", "[" + i + "]:", LogDocDepth.ONELINER);
                         break;
                     default:
                         logStr = "unknown";
                         break;
                 }
-                // Non-TERSE item text already ends in a newline, so FULL output has a blank line
+                // Non-ONELINER item text already ends in a newline, so FULL output has a blank line
                 // after each item.
                 s.AppendLine(logStr);
             }
@@ -535,7 +535,7 @@ namespace RefitLib
                         logger.Info("Tester:6: list2.RemoveAt(" + idx3 + ") failed, returning false");
                         return false;
                     }
-                    cut3.Logit(LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.TERSE);
+                    cut3.Logit(LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.ONELINER);
                 }
                 catch (Exception ex)
                 {

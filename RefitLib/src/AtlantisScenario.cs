@@ -166,8 +166,8 @@ namespace RefitLib
         }
         /// <summary>
         /// Returns an empty string when aLevel is below the logger's level, so disabled levels cost
-        /// no string building. Each nested stage is written one depth lower: Dump stays Dump,
-        /// Detail becomes Summary, and Summary becomes a one-line ToString.
+        /// no string building. Each nested stage is written one depth lower: FULL stays FULL,
+        /// DETAIL becomes SUMMARY, and SUMMARY becomes ONELINER.
         /// </summary>
         public string LogitDetailToString(LogLevel aLevel,
                 string aIndent, string aHeader, IdLibrary.LogDocDepth aDepth)
@@ -175,9 +175,9 @@ namespace RefitLib
             if (!IdLibrary.WithinLoggerLevel(logger, aLevel))
                 return "";
             StringBuilder ts = new StringBuilder();
-            // ToString depth gives only the one-line header, without stages, description or the
+            // ONELINER gives only the one-line header, without stages, description or the
             // end marker.
-            if (aDepth == IdLibrary.LogDocDepth.ToString)
+            if (aDepth == IdLibrary.LogDocDepth.ONELINER)
             {
                 ts.Append(aIndent + aHeader + " AtlantisLScenarioList. CurIdx=" + mCurIdx
                             + ", item count=" + mTheList.Count + ":");
@@ -192,25 +192,25 @@ namespace RefitLib
                 string tmp = "";
                 switch (aDepth)
                 {
-                    case IdLibrary.LogDocDepth.Dump:
+                    case IdLibrary.LogDocDepth.FULL:
                         tmp = mTheList[ii].LogitDetailToString(
                                     aLevel,
                                     aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT,
                                     "[" + ii + "]:", aDepth);
                         break;
-                    case IdLibrary.LogDocDepth.Detail:
+                    case IdLibrary.LogDocDepth.DETAIL:
                         tmp = mTheList[ii].LogitDetailToString(
                                     aLevel,
                                     aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT,
                                     "[" + ii + "]:",
-                                    IdLibrary.LogDocDepth.Summary);
+                                    IdLibrary.LogDocDepth.SUMMARY);
                         break;
-                    case IdLibrary.LogDocDepth.Summary:
+                    case IdLibrary.LogDocDepth.SUMMARY:
                         tmp = mTheList[ii].LogitDetailToString(
                                     aLevel,
                                     aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT,
                                     "[" + ii + "]:",
-                                    IdLibrary.LogDocDepth.ToString);
+                                    IdLibrary.LogDocDepth.ONELINER);
                         break;
                     default:
                         tmp = "unknown";
@@ -330,7 +330,7 @@ namespace RefitLib
                 t1 = AtlantisScenarioItem.BuildSample(3);
                 AtlantisScenarioListTestNew2.AddItem(t1);
                 AtlantisScenarioListTestNew2.Logit(LogLevel.Info, "", "Tester:3: List2:",
-                                                    IdLibrary.LogDocDepth.Dump);
+                                                    IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {
@@ -340,7 +340,7 @@ namespace RefitLib
             try
             {
                 AtlantisScenarioListTestNew2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:",
-                                                    IdLibrary.LogDocDepth.Dump);
+                                                    IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {
@@ -360,7 +360,7 @@ namespace RefitLib
                     return false;
                 }
                 AtlantisScenarioListTestItem.Logit(NLog.LogLevel.Info, "", "Tester:9: Read " +testFile+":",
-                                                    IdLibrary.LogDocDepth.Dump);
+                                                    IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {
@@ -633,7 +633,7 @@ namespace RefitLib
             if (!IdLibrary.WithinLoggerLevel(logger, aLevel))
                 return "";
             StringBuilder ts = new StringBuilder();
-            if (aDepth == IdLibrary.LogDocDepth.ToString)
+            if (aDepth == IdLibrary.LogDocDepth.ONELINER)
             {
                 ts.Append(aIndent + aHeader + " " + ToString());
                 return ts.ToString();
@@ -655,24 +655,24 @@ namespace RefitLib
                 for (int y = 0; y < mSettings.GetCount(); y++)
                 {
                     string tmp = "";
-                    // As in the list, each setting is written one depth below the stage: Dump
-                    // stays Dump, Detail becomes Summary, and Summary becomes ToString.
+                    // As in the list, each setting is written one depth below the stage: FULL
+                    // stays FULL, DETAIL becomes SUMMARY, and SUMMARY becomes ONELINER.
                     switch (aDepth)
                     {
-                        case IdLibrary.LogDocDepth.Dump:
+                        case IdLibrary.LogDocDepth.FULL:
                             tmp = mSettings[y].LogitDetailToString(aLevel,
                                         aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT, "[" + y + "]:",
                                         aDepth);
                             break;
-                        case IdLibrary.LogDocDepth.Detail:
+                        case IdLibrary.LogDocDepth.DETAIL:
                             tmp = mSettings[y].LogitDetailToString(aLevel,
                                         aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT, "[" + y + "]:",
-                                        IdLibrary.LogDocDepth.Summary);
+                                        IdLibrary.LogDocDepth.SUMMARY);
                             break;
-                        case IdLibrary.LogDocDepth.Summary:
+                        case IdLibrary.LogDocDepth.SUMMARY:
                             tmp = mSettings[y].LogitDetailToString(aLevel,
                                         aIndent + IdLibrary.CONST_LOGDOC_LEVEL_INDENT, "[" + y + "]:",
-                                        IdLibrary.LogDocDepth.ToString);
+                                        IdLibrary.LogDocDepth.ONELINER);
                             break;
                         default:
                             tmp = "unknown";
@@ -790,9 +790,9 @@ namespace RefitLib
                 logger.Info("Tester: ToStringP(fi2)=[" + ToStringP(t2) + "]");
                 logger.Info("");
                 t2.Logit(LogLevel.Info, "", 
-                            "Tester: Logit without indent:", IdLibrary.LogDocDepth.Dump);
+                            "Tester: Logit without indent:", IdLibrary.LogDocDepth.FULL);
                 t2a.Logit(LogLevel.Info, "   ", 
-                            "Tester: Logit with indent:", IdLibrary.LogDocDepth.ToString);
+                            "Tester: Logit with indent:", IdLibrary.LogDocDepth.ONELINER);
             }
             catch (Exception ex)
             {
@@ -813,7 +813,7 @@ namespace RefitLib
                     return false;
                 }
                 t1.Logit(LogLevel.Info, "", "Tester: Read " + testFile + ":",
-                            IdLibrary.LogDocDepth.Dump);
+                            IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {

@@ -185,7 +185,7 @@ namespace RefitLib {
         return "";
       }
       StringBuilder s = new StringBuilder();
-      if (aDepth == IdLibrary.LogDocDepth.detailed) {
+      if (aDepth == IdLibrary.LogDocDepth.ONELINER) {
         s.Append(aIndent + aHeader + " " + ToString());
         return s.ToString();
       }
@@ -314,10 +314,8 @@ namespace RefitLib {
       try {
         logger.Info("Tester: ToStringP(fi2)=[" + ToStringP(fi2) + "]");
         logger.Info("");
-        // The literal 0 converts implicitly to the LogDocDepth enum, so this logs with the
-        // multi-line format.
-        fi2.Logit(NLog.LogLevel.Info, "", "Tester: Logit without indent:", 0);
-        fi3.Logit(NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.detailed);
+        fi2.Logit(NLog.LogLevel.Info, "", "Tester: Logit without indent:", LogDocDepth.FULL);
+        fi3.Logit(NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.ONELINER);
       }
       catch (Exception ex) {
         logger.Error("Tester: Logit test got ex: " + ex);
@@ -335,7 +333,7 @@ namespace RefitLib {
           logger.Info("Tester: Read " + fileName + " failed, returning false");
           return false;
         }
-        fi1.Logit(NLog.LogLevel.Info, "", "Tester: Read " + fileName + ":", 0);
+        fi1.Logit(NLog.LogLevel.Info, "", "Tester: Read " + fileName + ":", LogDocDepth.FULL);
       }
       catch (Exception ex) {
         logger.Error("Tester: Read/Write test got ex: " + ex);

@@ -276,8 +276,8 @@ namespace RefitLib {
         return "";
       }
       StringBuilder buf = new StringBuilder();
-      // Oneliner prints only the header line, with no items.
-      if (aDepth == IdLibrary.LogDocDepth.Oneliner) {
+      // ONELINER prints only the header line, with no items.
+      if (aDepth == IdLibrary.LogDocDepth.ONELINER) {
         buf.Append(aIndent + aHeader + " CommodityList. CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + ":");
         return buf.ToString();
       }
@@ -286,19 +286,19 @@ namespace RefitLib {
       buf.AppendLine(aIndent + aHeader + " CommodityList. CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + " (" + aDepth + "):");
       for (int ii = 0; ii < mTheList.Count; ii++) {
         string itemStr;
-        // Each item is logged one level less detailed than the list, so Full gives AFewDetails
-        // items and AFewDetails gives Oneliner items. Succinct passes through unchanged.
+        // Each item is logged one level less detailed than the list, so DETAIL gives SUMMARY
+        // items and SUMMARY gives ONELINER items. FULL passes through unchanged.
         switch (aDepth) {
-        case IdLibrary.LogDocDepth.Succinct:
+        case IdLibrary.LogDocDepth.FULL:
           itemStr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", aDepth);
           break;
-        case IdLibrary.LogDocDepth.AFewDetails:
+        case IdLibrary.LogDocDepth.SUMMARY:
           itemStr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ",
-           "[" + ii + "]:", IdLibrary.LogDocDepth.Oneliner);
+           "[" + ii + "]:", IdLibrary.LogDocDepth.ONELINER);
           break;
-        case IdLibrary.LogDocDepth.Full:
+        case IdLibrary.LogDocDepth.DETAIL:
           itemStr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ",
-           "[" + ii + "]:", IdLibrary.LogDocDepth.AFewDetails);
+           "[" + ii + "]:", IdLibrary.LogDocDepth.SUMMARY);
           break;
         default:
           itemStr = "unknown";
@@ -402,13 +402,13 @@ namespace RefitLib {
         cl2.AddItem(ci2);
         CommodityItem ci3 = CommodityItem.BuildSample(3);
         cl2.AddItem(ci3);
-        cl2.Logit(LogLevel.Info, "", "Tester:3: List2:", IdLibrary.LogDocDepth.Succinct);
+        cl2.Logit(LogLevel.Info, "", "Tester:3: List2:", IdLibrary.LogDocDepth.FULL);
       } catch (Exception exc) {
         logger.Error("Tester: Build list section got ex: " + exc);
         return false;
       }
       try {
-        cl2.Logit(LogLevel.Info, "", "Tester:4: created list:", IdLibrary.LogDocDepth.Succinct);
+        cl2.Logit(LogLevel.Info, "", "Tester:4: created list:", IdLibrary.LogDocDepth.FULL);
         tmp = cl2.FindName("unused");
         if (tmp >= 0) {
           logger.Info("Tester: FindName(unused) succeeded, returning false");
@@ -424,7 +424,7 @@ namespace RefitLib {
           logger.Info("Tester:6: list2.RemoveAt(" + tmp + ") failed, returning false");
           return false;
         }
-        cl2.Logit(LogLevel.Info, "", "Tester: After remove, list2:", IdLibrary.LogDocDepth.Oneliner);
+        cl2.Logit(LogLevel.Info, "", "Tester: After remove, list2:", IdLibrary.LogDocDepth.ONELINER);
       } catch (Exception exc) {
         logger.Error("Tester: Build list section got ex: " + exc);
         return false;
@@ -439,7 +439,7 @@ namespace RefitLib {
           logger.Info("Tester:8: ReadFile(" + fileName + ") failed, returning false");
           return false;
         }
-        cl1.Logit(LogLevel.Info, "", "Tester:9: Read " + fileName + ":", IdLibrary.LogDocDepth.Succinct);
+        cl1.Logit(LogLevel.Info, "", "Tester:9: Read " + fileName + ":", IdLibrary.LogDocDepth.FULL);
       } catch (Exception exc) {
         logger.Error("Tester: Read/Write list section got ex: " + exc);
         return false;

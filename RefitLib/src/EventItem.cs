@@ -173,8 +173,8 @@ namespace RefitLib {
         return "";
       }
       StringBuilder buf = new StringBuilder();
-      // Every other depth produces the same multi-line block. Only Oneliner includes IntArg2.
-      if (aDepth == IdLibrary.LogDocDepth.Oneliner) {
+      // Every other depth produces the same multi-line block. Only ONELINER includes IntArg2.
+      if (aDepth == IdLibrary.LogDocDepth.ONELINER) {
         buf.Append(aIndent + aHeader + " " + ToString());
         return buf.ToString();
       }
@@ -274,8 +274,8 @@ namespace RefitLib {
       try {
         logger.Info("Tester: ToStringP(fi2)=[" + ToStringP(ei2) + "]");
         logger.Info("");
-        ei2.Logit(LogLevel.Info, "", "Tester: Logit without indent:", IdLibrary.LogDocDepth.Succinct);
-        ei3.Logit(LogLevel.Info, "   ", "Tester: Logit with indent:", IdLibrary.LogDocDepth.Oneliner);
+        ei2.Logit(LogLevel.Info, "", "Tester: Logit without indent:", IdLibrary.LogDocDepth.FULL);
+        ei3.Logit(LogLevel.Info, "   ", "Tester: Logit with indent:", IdLibrary.LogDocDepth.ONELINER);
       } catch (Exception exc) {
         logger.Error("Tester: Logit test got ex: " + exc);
         return false;
@@ -290,7 +290,7 @@ namespace RefitLib {
           logger.Info("Tester: Read " + fileName + " failed, returning false");
           return false;
         }
-        ei1.Logit(LogLevel.Info, "", "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.Succinct);
+        ei1.Logit(LogLevel.Info, "", "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.FULL);
       } catch (Exception exc) {
         logger.Error("Tester: Read/Write test got ex: " + exc);
         return false;

@@ -313,9 +313,9 @@ namespace RefitLib {
                 return "";
             }
             StringBuilder msg = new StringBuilder();
-            // TRIM gives only the header line with the current index and count. Other depths add
+            // ONELINER gives only the header line with the current index and count. Other depths add
             // one line per item, indented four more spaces, with an "[idx]:" header.
-            if (LogDocDepth.TRIM == aDepth) {
+            if (LogDocDepth.ONELINER == aDepth) {
                 msg.Append( aIndent + aHeader + " EventList. CurIdx="+mCurIdx
                     + ", item count=" + mTheList.Count + ":"
                 );
@@ -429,7 +429,7 @@ namespace RefitLib {
                 list2.AddItem(fi2);
                 fi = EventItem.BuildSample(3);
                 list2.AddItem(fi);
-                list2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.NONE);
+                list2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.FULL);
             }
             catch (Exception ex) {
                 logger.Error("Tester: Build list section got ex: "+ex);
@@ -437,7 +437,7 @@ namespace RefitLib {
             }
             try {
                 // validate things
-                list2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.NONE);
+                list2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.FULL);
                 // Passes only if none of the sample items has type UNKNOWN.
                 idx = list2.FindEType(EventItem.EType.UNKNOWN);
                 if (idx >= 0) {
@@ -455,7 +455,7 @@ namespace RefitLib {
                     logger.Info("Tester:6: list2.RemoveAt("+idx+") failed, returning false");
                     return false;
                 }
-                list2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.TRIM);
+                list2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.ONELINER);
             }
             catch (Exception ex) {
                 logger.Error("Tester: Build list section got ex: "+ex);
@@ -474,7 +474,7 @@ namespace RefitLib {
                     logger.Info("Tester:8: ReadFile("+testFn+") failed, returning false" );
                     return false;
                 }
-                list.Logit(NLog.LogLevel.Info, "", "Tester:9: Read "+testFn+":", LogDocDepth.NONE);
+                list.Logit(NLog.LogLevel.Info, "", "Tester:9: Read "+testFn+":", LogDocDepth.FULL);
             }
             catch (Exception ex) {
                 logger.Error("Tester: Read/Write list section got ex: "+ex);

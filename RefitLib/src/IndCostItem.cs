@@ -128,9 +128,9 @@ namespace RefitLib {
                 return "";
             }
             StringBuilder msg = new StringBuilder();
-            // TRIM is one line from ToString. Other depths give a header, two value lines and an
+            // ONELINER is one line from ToString. Other depths give a header, two value lines and an
             // end line, each ending in a newline.
-            if (LogDocDepth.TRIM == aDepth) {
+            if (LogDocDepth.ONELINER == aDepth) {
                 msg.Append( aIndent + aHeader + " " + this.ToString());
                 return msg.ToString();
             }
@@ -241,8 +241,8 @@ namespace RefitLib {
                 logger.Info("Tester: ToStringP(fi2)=["+ToStringP(fi2)+"]");
                 logger.Info("");
                 // Do a couple of obvious logit and see them work
-                fi2.Logit(NLog.LogLevel.Info, "", "Tester: Logit without indent:", LogDocDepth.NONE);
-                fi.Logit(NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.TRIM);
+                fi2.Logit(NLog.LogLevel.Info, "", "Tester: Logit without indent:", LogDocDepth.FULL);
+                fi.Logit(NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", LogDocDepth.ONELINER);
             }
             catch (Exception ex) {
                 logger.Error("Tester: Logit test got ex: "+ex);
@@ -261,7 +261,7 @@ namespace RefitLib {
                     logger.Info("Tester: Read "+testFn+" failed, returning false" );
                     return false;
                 }
-                f0.Logit(NLog.LogLevel.Info, "", "Tester: Read "+testFn+":", LogDocDepth.NONE);
+                f0.Logit(NLog.LogLevel.Info, "", "Tester: Read "+testFn+":", LogDocDepth.FULL);
             }
             catch (Exception ex) {
                 logger.Error("Tester: Read/Write test got ex: "+ex);

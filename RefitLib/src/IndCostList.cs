@@ -378,7 +378,7 @@ namespace RefitLib
             StringBuilder LogBuilder = new StringBuilder();
 
             // if aDepth is shallowest, just do this one line
-            if (aDepth == LogDocDepth.MinimalBrief)
+            if (aDepth == LogDocDepth.ONELINER)
             {
                 LogBuilder.Append(aIndent + aHeader + " IndCostList. CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + ":");
                 return LogBuilder.ToString();
@@ -391,19 +391,19 @@ namespace RefitLib
             for (int Idx = 0; Idx < mTheList.Count; Idx++)
             {
                 string LogLine;
-                // Each list depth maps to a child depth. MinimalInstance stays the same,
-                // PreciseSurface gives items PreciseInstance, and PreciseInstance gives one brief
+                // Each list depth maps to a child depth. FULL stays the same,
+                // DETAIL gives items SUMMARY, and SUMMARY gives one brief
                 // line per item. Any other depth prints "unknown" for each item.
                 switch (aDepth)
                 {
-                    case LogDocDepth.MinimalInstance:
-                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.MinimalInstance);
+                    case LogDocDepth.FULL:
+                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.FULL);
                         break;
-                    case LogDocDepth.PreciseSurface:
-                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.PreciseInstance);
+                    case LogDocDepth.DETAIL:
+                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.SUMMARY);
                         break;
-                    case LogDocDepth.PreciseInstance:
-                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.MinimalBrief);
+                    case LogDocDepth.SUMMARY:
+                        LogLine = mTheList[Idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + Idx + "]:", LogDocDepth.ONELINER);
                         break;
 
                     default:
@@ -546,7 +546,7 @@ namespace RefitLib
 
                 IndCostItem MyObj3 = IndCostItem.BuildSample(3);
                 List2.AddItem(MyObj3);
-                List2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.MinimalInstance);
+                List2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.FULL);
             }
             catch (Exception ex)
             {
@@ -557,7 +557,7 @@ namespace RefitLib
             // First test the simple operations
             try
             {
-                List2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.MinimalInstance);
+                List2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.FULL);
 
                 // The sample items are expected to have no industry type of "unused"; finding one
                 // fails the test.
@@ -580,7 +580,7 @@ namespace RefitLib
                     return false;
                 }
 
-                List2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.MinimalBrief);
+                List2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.ONELINER);
             }
             catch (Exception ex)
             {
@@ -603,7 +603,7 @@ namespace RefitLib
                     logger.Info("Tester:8: ReadFile(" + TestFileName + ") failed, returning false");
                     return false;
                 }
-                List1.Logit(NLog.LogLevel.Info, "", "Tester:9: Read " + TestFileName + ":", LogDocDepth.MinimalInstance);
+                List1.Logit(NLog.LogLevel.Info, "", "Tester:9: Read " + TestFileName + ":", LogDocDepth.FULL);
             }
             catch (Exception ex)
             {

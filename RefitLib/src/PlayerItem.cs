@@ -116,7 +116,7 @@ namespace RefitLib
             StringBuilder LogBuilder = new StringBuilder();
 
             // if aDepth is shallowest, just do this one line
-            if (aDepth == LogDocDepth.MinimalBrief)
+            if (aDepth == LogDocDepth.ONELINER)
             {
                 LogBuilder.Append(aIndent + aHeader + " " + ToString());
                 return LogBuilder.ToString();

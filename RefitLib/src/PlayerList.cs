@@ -239,8 +239,8 @@ namespace RefitLib
             // If log output is a problem, we only lose a line
             System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
 
-            // OBJECT_ONLY gives a single line with no trailing newline and lists no items.
-            if( aDepth == IdLibrary.LogDocDepth.OBJECT_ONLY )
+            // ONELINER gives a single line with no trailing newline and lists no items.
+            if( aDepth == IdLibrary.LogDocDepth.ONELINER )
             {
                 strBuilder.Append( aIndent + aHeader + " PlayerList. CurIdx=" +
                                    +mCurIdx +
@@ -260,30 +260,30 @@ namespace RefitLib
             for( i = 0 ; i < mTheList.Count ; ++i )
             {
                 string strItem ;
-                // Each item is logged one level shallower than the list: FIELDS_2_LINES becomes
-                // COMPLETE_OWNED_OBJECTS, which becomes OBJECT_ONLY. NOLIMIT is passed on
+                // Each item is logged one level shallower than the list: DETAIL becomes
+                // SUMMARY, which becomes ONELINER. FULL is passed on
                 // unchanged.
                 switch( aDepth )
                 {
-                    case IdLibrary.LogDocDepth.NOLIMIT :
+                    case IdLibrary.LogDocDepth.FULL :
                         strItem = mTheList[i].LogitDetailToString( aLevel, aIndent+"    ", "["+i+"]:",
                                                                    aDepth );
                         break ;
 
-                    case IdLibrary.LogDocDepth.COMPLETE_OWNED_OBJECTS :
+                    case IdLibrary.LogDocDepth.SUMMARY :
                         strItem = mTheList[i].LogitDetailToString( aLevel, aIndent+"    ", "["+i+"]:",
-                                                                   IdLibrary.LogDocDepth.OBJECT_ONLY );
+                                                                   IdLibrary.LogDocDepth.ONELINER );
                         break ;
 
-                    case IdLibrary.LogDocDepth.FIELDS_2_LINES :
+                    case IdLibrary.LogDocDepth.DETAIL :
                         strItem = mTheList[i].LogitDetailToString( aLevel, aIndent+"    ", "["+i+"]:",
-                                                                   IdLibrary.LogDocDepth.COMPLETE_OWNED_OBJECTS );
+                                                                   IdLibrary.LogDocDepth.SUMMARY );
                         break ;
 
-                    // OBJECT_ONLY has already returned above, so this branch only catches depth
+                    // ONELINER has already returned above, so this branch only catches depth
                     // values not named here.
                     default :
-                    case IdLibrary.LogDocDepth.OBJECT_ONLY :
+                    case IdLibrary.LogDocDepth.ONELINER :
                         strItem = "unknown" ;
                         break ;
                 }

@@ -135,9 +135,9 @@ namespace RefitLib
             // If log output is a problem, we only lose a line
             System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
 
-            // OBJECT_ONLY gives a single line with no newline. Every other depth gives the
+            // ONELINER gives a single line with no newline. Every other depth gives the
             // multi-line block.
-            if( aDepth == IdLibrary.LogDocDepth.OBJECT_ONLY )
+            if( aDepth == IdLibrary.LogDocDepth.ONELINER )
             {
                 strBuilder.Append( aIndent+aHeader+" "+ToString() );
                 return strBuilder.ToString() ;
@@ -287,9 +287,9 @@ namespace RefitLib
 
                 logger.Info( "" );
                 to2.Logit( NLog.LogLevel.Info, "", "Tester: Logit without indent:",
-                              IdLibrary.LogDocDepth.NOLIMIT );
+                              IdLibrary.LogDocDepth.FULL );
                 to3.Logit( NLog.LogLevel.Info, "   ", "Tester: Logit with indent:",
-                              IdLibrary.LogDocDepth.OBJECT_ONLY );
+                              IdLibrary.LogDocDepth.ONELINER );
             }
             catch( System.Exception ex )
             {
@@ -316,7 +316,7 @@ namespace RefitLib
                 }
 
                 to1.Logit( NLog.LogLevel.Info, "",  "Tester: Read "+fileName+":",
-                        IdLibrary.LogDocDepth.NOLIMIT ) ;
+                        IdLibrary.LogDocDepth.FULL ) ;
             }
             catch( System.Exception ex )
             {

@@ -318,7 +318,7 @@ namespace RefitLib
                 return ("");
             }
             StringBuilder sb = new StringBuilder ();
-            if (aDepth == IdLibrary.LogDocDepth.HEADERONLY) {
+            if (aDepth == IdLibrary.LogDocDepth.ONELINER) {
                 sb.Append (aIndent
                             + aHeader + " TechList. "
                             + "CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + ":");
@@ -329,26 +329,26 @@ namespace RefitLib
                             + aHeader + " TechList. "
                             + "CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + " (" + aDepth + "):");
 
-            // Each item is logged one depth shallower than the list: STANDARD gives each item
-            // HEADERTOP, HEADERTOP gives HEADERONLY, and FCT passes FCT through. With aIndent ""
+            // Each item is logged one depth shallower than the list: DETAIL gives each item
+            // SUMMARY, SUMMARY gives ONELINER, and FULL passes FULL through. With aIndent ""
             // the first item is logged with indent "    " and header "[0]:".
             for (int i = 0; i < mTheList.Count; ++i) {
                 string thisLog;
                 switch (aDepth) {
-                case IdLibrary.LogDocDepth.FCT:
+                case IdLibrary.LogDocDepth.FULL:
                     thisLog = mTheList[i].LogitDetailToString (aLevel, aIndent + "    ", "[" + i + "]:", aDepth);
                     break;
-                case IdLibrary.LogDocDepth.STANDARD:
+                case IdLibrary.LogDocDepth.DETAIL:
                     thisLog = mTheList[i].LogitDetailToString (aLevel,
                                                                 aIndent + "    ",
                                                                 "[" + i + "]:",
-                                                                IdLibrary.LogDocDepth.HEADERTOP);
+                                                                IdLibrary.LogDocDepth.SUMMARY);
                     break;
-                case IdLibrary.LogDocDepth.HEADERTOP:
+                case IdLibrary.LogDocDepth.SUMMARY:
                     thisLog = mTheList[i].LogitDetailToString (aLevel,
                                                                 aIndent + "    ",
                                                                 "[" + i + "]:",
-                                                                IdLibrary.LogDocDepth.HEADERONLY);
+                                                                IdLibrary.LogDocDepth.ONELINER);
                     break;
                 default:
                     thisLog = "unknown";
@@ -470,7 +470,7 @@ namespace RefitLib
                 list1.AddItem (fi2);
                 fi3 = TechItem.BuildSample (3);
                 list1.AddItem (fi3);
-                list1.Logit (NLog.LogLevel.Info, "", "Tester:3: List2:", IdLibrary.LogDocDepth.FCT);
+                list1.Logit (NLog.LogLevel.Info, "", "Tester:3: List2:", IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {
@@ -481,7 +481,7 @@ namespace RefitLib
             // try some other things
             try
             {
-                list1.Logit (NLog.LogLevel.Info, "", "Tester:4: created list:", IdLibrary.LogDocDepth.FCT);
+                list1.Logit (NLog.LogLevel.Info, "", "Tester:4: created list:", IdLibrary.LogDocDepth.FULL);
 
                 // "unused" is the default header text, not an item name, so no item should match.
                 int savN = list1.FindName ("unused");
@@ -500,7 +500,7 @@ namespace RefitLib
                     logger.Info ("Tester:6: list2.RemoveAt(" + savN + ") failed, returning false");
                     return (false);
                 }
-                list1.Logit (NLog.LogLevel.Info, "", "Tester: After remove, list2:", IdLibrary.LogDocDepth.HEADERONLY);
+                list1.Logit (NLog.LogLevel.Info, "", "Tester: After remove, list2:", IdLibrary.LogDocDepth.ONELINER);
             }
             catch (Exception ex)
             {
@@ -521,7 +521,7 @@ namespace RefitLib
                     logger.Info ("Tester:8: ReadFile(" + fileName + ") failed, returning false");
                     return (false);
                 }
-                list2.Logit (NLog.LogLevel.Info, "", "Tester:9: Read " + fileName + ":", IdLibrary.LogDocDepth.FCT);
+                list2.Logit (NLog.LogLevel.Info, "", "Tester:9: Read " + fileName + ":", IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {

@@ -223,8 +223,8 @@ namespace RefitLib
                 return ("");
             }
             StringBuilder sb = new StringBuilder ();
-            // HEADERONLY gives one line built from ToString, which shows only the commodity count.
-            if (aDepth == IdLibrary.LogDocDepth.HEADERONLY) {
+            // ONELINER gives one line built from ToString, which shows only the commodity count.
+            if (aDepth == IdLibrary.LogDocDepth.ONELINER) {
                 sb.Append (aIndent
                             + aHeader + " " + ToString());
                 return (sb.ToString());
@@ -241,22 +241,22 @@ namespace RefitLib
             } else {
                 sb.AppendLine (aIndent
                                 + "    mCommodities (Count=" + mCommodities.GetCount () + "):");
-                // Each commodity is logged one depth shallower, as in TechList: STANDARD gives
-                // HEADERTOP, HEADERTOP gives HEADERONLY, and FCT stays FCT. With aIndent "" the
+                // Each commodity is logged one depth shallower, as in TechList: DETAIL gives
+                // SUMMARY, SUMMARY gives ONELINER, and FULL stays FULL. With aIndent "" the
                 // first entry is logged with indent "    " and header "[0]:".
                 for (int i = 0; i < mCommodities.GetCount(); ++i) {
                     string thisLog;
                     switch (aDepth) {
-                    case IdLibrary.LogDocDepth.FCT:
+                    case IdLibrary.LogDocDepth.FULL:
                         thisLog = mCommodities[i].LogitDetailToString (aLevel, aIndent + "    ", "[" + i + "]:", aDepth);
                         break;
-                    case IdLibrary.LogDocDepth.STANDARD:
+                    case IdLibrary.LogDocDepth.DETAIL:
                         thisLog = mCommodities[i].LogitDetailToString (aLevel, aIndent + "    ", "[" + i + "]:",
-                                                                        IdLibrary.LogDocDepth.HEADERTOP);
+                                                                        IdLibrary.LogDocDepth.SUMMARY);
                         break;
-                    case IdLibrary.LogDocDepth.HEADERTOP:
+                    case IdLibrary.LogDocDepth.SUMMARY:
                         thisLog = mCommodities[i].LogitDetailToString (aLevel, aIndent + "    ", "[" + i + "]:",
-                                                                        IdLibrary.LogDocDepth.HEADERONLY);
+                                                                        IdLibrary.LogDocDepth.ONELINER);
                         break;
                     default:
                         thisLog = "unknown";
@@ -375,8 +375,8 @@ namespace RefitLib
             try {
                 logger.Info ("Tester: ToStringP(fi2)=[" + ToStringP (fi2) + "]");
                 logger.Info ("");
-                fi2.Logit (NLog.LogLevel.Info, "", "Tester: Logit without indent:", IdLibrary.LogDocDepth.FCT);
-                fi3.Logit (NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", IdLibrary.LogDocDepth.HEADERONLY);
+                fi2.Logit (NLog.LogLevel.Info, "", "Tester: Logit without indent:", IdLibrary.LogDocDepth.FULL);
+                fi3.Logit (NLog.LogLevel.Info, "   ", "Tester: Logit with indent:", IdLibrary.LogDocDepth.ONELINER);
             }
             catch (Exception ex)
             {
@@ -395,7 +395,7 @@ namespace RefitLib
                     logger.Info ("Tester: Read " + fileName + " failed, returning false");
                     return (false);
                 }
-                fi1.Logit (NLog.LogLevel.Info, "", "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.FCT);
+                fi1.Logit (NLog.LogLevel.Info, "", "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.FULL);
             }
             catch (Exception ex)
             {

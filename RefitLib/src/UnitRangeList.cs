@@ -231,8 +231,8 @@ namespace RefitLib {
          // logger.
          if (!IdLibrary.WithinLoggerLevel(logger, aLevel)) { return ""; }
          StringBuilder  s = new StringBuilder();
-         // COUNT writes only the one summary line with no leading newline.
-         if (aDepth == LogDocDepth.COUNT) {	// count
+         // ONELINER writes only the one summary line with no leading newline.
+         if (aDepth == LogDocDepth.ONELINER) {
             s.Append(aIndent + aHeader + " UnitRangeList. CurIdx=" + mCurIdx
                   + ", item count=" + mTheList.Count + ":");
             return s.ToString();
@@ -241,19 +241,19 @@ namespace RefitLib {
          s.AppendLine(aIndent + aHeader + " UnitRangeList. CurIdx=" + mCurIdx
                   + ", item count=" + mTheList.Count + " (" + aDepth + "):");
          int	ii;
-         // Each item is logged one level shallower: RAW stays RAW, BARE becomes TITLE and TITLE
-         // becomes COUNT. Any other depth prints "unknown" per item.
+         // Each item is logged one level shallower: FULL stays FULL, DETAIL becomes SUMMARY and
+         // SUMMARY becomes ONELINER. Any other depth prints "unknown" per item.
          for (ii = 0; ii < mTheList.Count; ++ii) {
             string  rr;
             switch (aDepth) {
-            case LogDocDepth.RAW:	// raw
+            case LogDocDepth.FULL:
                rr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", aDepth);
                break;
-            case LogDocDepth.BARE:	// bare
-               rr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", LogDocDepth.TITLE);
+            case LogDocDepth.DETAIL:
+               rr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", LogDocDepth.SUMMARY);
                break;
-            case LogDocDepth.TITLE:	// aTitle
-               rr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", LogDocDepth.COUNT);
+            case LogDocDepth.SUMMARY:
+               rr = mTheList[ii].LogitDetailToString(aLevel, aIndent + "    ", "[" + ii + "]:", LogDocDepth.ONELINER);
                break;
             default:
                rr = "unknown";
@@ -354,14 +354,14 @@ namespace RefitLib {
             list2.AddItem(elm2);
             elm3 = UnitRangeItem.BuildSample(3);
             list2.AddItem(elm3);
-            list2.Logit(LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.RAW);
+            list2.Logit(LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.FULL);
          } catch (Exception xcp) {
             logger.Error("Tester: Build list section got ex: " + xcp);
             return false;
          }
          // Logit list of 3 itesm.
          try {
-            list2.Logit(LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.RAW);
+            list2.Logit(LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.FULL);
             // The test relies on none of the sample items being HORSEINF; finding one counts as
             // failure.
             idx = list2.FindType(UnitRangeItem.UnitType.HORSEINF);
@@ -377,7 +377,7 @@ namespace RefitLib {
                logger.Info("Tester:6: list2.RemoveAt(" + idx + ") failed, returning false");
                return false;
             }
-            list2.Logit(LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.COUNT);
+            list2.Logit(LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.ONELINER);
          } catch (Exception xcp) {
             logger.Error("Tester: Build list section got ex: " + xcp);
             return false;
@@ -394,7 +394,7 @@ namespace RefitLib {
                logger.Info("Tester:8: ReadFile(" + fileName + ") failed, returning false");
                return false;
             }
-            list1.Logit(LogLevel.Info, "", "Tester:9: Read " + fileName + ":", LogDocDepth.RAW);
+            list1.Logit(LogLevel.Info, "", "Tester:9: Read " + fileName + ":", LogDocDepth.FULL);
          } catch (Exception xcp) {
             logger.Error("Tester: Read/Write list section got ex: " + xcp);
             return false;

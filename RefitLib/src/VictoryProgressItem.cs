@@ -176,7 +176,7 @@ namespace RefitLib
             System.Text.StringBuilder s = new System.Text.StringBuilder();
             // The one-liner has no trailing newline. The detailed form spans several lines and
             // ends with one.
-            if (aDepth == IdLibrary.LogDocDepth.OneLiner)
+            if (aDepth == IdLibrary.LogDocDepth.ONELINER)
             {
                 s.Append(aIndent + aHeader + " " + ToString());
                 return s.ToString();
@@ -336,12 +336,12 @@ namespace RefitLib
                 fi2.Logit(
                     LogLevel.Info,
                     "",
-                    "Tester: Logit without indent:", IdLibrary.LogDocDepth.AllDoc
+                    "Tester: Logit without indent:", IdLibrary.LogDocDepth.FULL
                     );
                 fi3.Logit(
                     LogLevel.Info,
                     "   ",
-                    "Tester: Logit with indent:", IdLibrary.LogDocDepth.OneLiner
+                    "Tester: Logit with indent:", IdLibrary.LogDocDepth.ONELINER
                     );
             }
             catch (Exception ex)
@@ -366,7 +366,7 @@ namespace RefitLib
                 fi.Logit(
                     LogLevel.Info,
                     "",
-                    "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.AllDoc
+                    "Tester: Read " + fileName + ":", IdLibrary.LogDocDepth.FULL
                     );
             }
             catch (Exception ex)

@@ -237,8 +237,8 @@ namespace RefitLib
       // Skips building the text when aLevel is not enabled for this logger.
       if (!(IdLibrary.WithinLoggerLevel(logger, aLevel))) { return ""; }
       StringBuilder sb = new StringBuilder();
-      // Brief writes only the header line and no items.
-      if (aDepth == LogDocDepth.Brief)
+      // ONELINER writes only the header line and no items.
+      if (aDepth == LogDocDepth.ONELINER)
       {
         sb.Append(aIndent + aHeader + " VictoryProgressList. "
           + "CurIdx=" + mCurIdx + ", item count=" + mTheList.Count + ":");
@@ -251,18 +251,18 @@ namespace RefitLib
       string s;
       for (int idx = 0; idx < mTheList.Count; idx++)
       {
-        // Items are logged one level shallower than the list: Outline stays Outline, Flat becomes
-        // NameValue, and NameValue becomes Brief. Any other depth logs "unknown" for each item.
+        // Items are logged one level shallower than the list: FULL stays FULL, DETAIL becomes
+        // SUMMARY, and SUMMARY becomes ONELINER. Any other depth logs "unknown" for each item.
         switch (aDepth)
         {
-          case LogDocDepth.Outline:
+          case LogDocDepth.FULL:
             s = mTheList[idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + idx + "]:", aDepth);
             break;
-          case LogDocDepth.Flat:
-            s = mTheList[idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + idx + "]:", LogDocDepth.NameValue);
+          case LogDocDepth.DETAIL:
+            s = mTheList[idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + idx + "]:", LogDocDepth.SUMMARY);
             break;
-          case LogDocDepth.NameValue:
-            s = mTheList[idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + idx + "]:", LogDocDepth.Brief);
+          case LogDocDepth.SUMMARY:
+            s = mTheList[idx].LogitDetailToString(aLevel, aIndent + "    ", "[" + idx + "]:", LogDocDepth.ONELINER);
             break;
           default:
             s = "unknown";
@@ -379,7 +379,7 @@ namespace RefitLib
         list2.AddItem(x2);
         x3 = VictoryProgressItem.BuildSample(3);
         list2.AddItem(x3);
-        list2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.Outline);
+        list2.Logit(NLog.LogLevel.Info, "", "Tester:3: List2:", LogDocDepth.FULL);
       }
       catch (Exception e)
       {
@@ -390,7 +390,7 @@ namespace RefitLib
       {
         // Test Remove, and FindXXX methods
         // remove 2nd item, after checking FindYear with bad and good year
-        list2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.Outline);
+        list2.Logit(NLog.LogLevel.Info, "", "Tester:4: created list:", LogDocDepth.FULL);
         idx = list2.FindYear(-1);
         if (idx >= 0)
         {
@@ -409,7 +409,7 @@ namespace RefitLib
           logger.Info("Tester:6: list2.RemoveAt(" + idx + ") failed, returning false");
           return false;
         }
-        list2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.Brief);
+        list2.Logit(NLog.LogLevel.Info, "", "Tester: After remove, list2:", LogDocDepth.ONELINER);
       }
       catch (Exception e)
       {
@@ -430,7 +430,7 @@ namespace RefitLib
           logger.Info("Tester:8: ReadFile(" + testFile + ") failed, returning false");
           return false;
         }
-        list1.Logit(NLog.LogLevel.Info, "", "Tester:9: Read " + testFile + ":", LogDocDepth.Outline);
+        list1.Logit(NLog.LogLevel.Info, "", "Tester:9: Read " + testFile + ":", LogDocDepth.FULL);
       }
       catch (Exception e)
       {
