@@ -113,23 +113,23 @@ namespace RefitCenter
 
         private void advance_Click(object sender, RoutedEventArgs e)
         {
-            WglUtility.Arg1ExceptionLogging(MenuGameAction, "Advance", "advance_Click", "menu game start");
+            WglUtility.Arg1ExceptionLogging(MenuGameAction, Utility.SCEN_ADVANCE, "advance_Click", "menu game start");
         }
 
         private void camp1938_Click(object sender, RoutedEventArgs e)
         {
-            WglUtility.Arg1ExceptionLogging(MenuGameAction, "camp1938", "camp1938_Click", "menu game start");
+            WglUtility.Arg1ExceptionLogging(MenuGameAction, Utility.SCEN_CAMP1938, "camp1938_Click", "menu game start");
         }
 
         private void camp1941_Click(object sender, RoutedEventArgs e)
         {
-            WglUtility.Arg1ExceptionLogging(MenuGameAction, "camp1941", "camp1941_Click", "menu game start");
+            WglUtility.Arg1ExceptionLogging(MenuGameAction, Utility.SCEN_CAMP1941, "camp1941_Click", "menu game start");
         }
 
         private void anvil_Click(object sender, RoutedEventArgs e)
         {
             // This handler starts the "upheaval" scenario.
-            WglUtility.Arg1ExceptionLogging(MenuGameAction, "upheaval", "upheaval_Click", "menu game start");
+            WglUtility.Arg1ExceptionLogging(MenuGameAction, Utility.SCEN_ANVIL, "upheaval_Click", "menu game start");
         }
 
         private void blitzkrieg_Click(object sender, RoutedEventArgs e)
@@ -170,8 +170,8 @@ namespace RefitCenter
         private void Map1_OnSdMouseWheel(object sender, SelectEventArgs e)
         {
             // A delta that is not an int becomes null, and MouseWheelAction ignores it.
-            int? cb = e.SelectedObject as int?;
-            WglUtility.Arg1ExceptionLogging(MouseWheelAction, cb, "Map1_OnSdMouseWheel", "mouse wheel event");
+            int? delta = e.SelectedObject as int?;
+            WglUtility.Arg1ExceptionLogging(MouseWheelAction, delta, "Map1_OnSdMouseWheel", "mouse wheel event");
         }
 
         /// <summary>
@@ -180,8 +180,7 @@ namespace RefitCenter
         /// </summary>
         private void winBtn_Click(object sender, RoutedEventArgs e)
         {
-            string reason = "Win Button";
-            GameEndCommon("VICTORY", reason);
+            GameEndCommon("VICTORY", "Win Button");
         }
 
         private void Victory_Click(object sender, RoutedEventArgs e)

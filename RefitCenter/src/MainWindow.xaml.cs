@@ -67,16 +67,16 @@ namespace RefitCenter
             {
                 // "upheaval" is the only key that starts the view one row down (start Y 2); every
                 // key uses a 3x3 board.
-                case "upheaval":
-                    StartAdvanceGame(3, 3, 0, 2, 1936);
+                case Utility.SCEN_ANVIL:
+                    StartAdvanceGame(3, 3, 0, 2, Utility.START_YEAR);
                     break;
-                case "Advance":
-                    StartAdvanceGame(3, 3, 0, 0, 1936);
+                case Utility.SCEN_ADVANCE:
+                    StartAdvanceGame(3, 3, 0, 0, Utility.START_YEAR);
                     break;
-                case "camp1938":
+                case Utility.SCEN_CAMP1938:
                     StartAdvanceGame(3, 3, 0, 0, 1938);
                     break;
-                case "camp1941":
+                case Utility.SCEN_CAMP1941:
                     StartAdvanceGame(3, 3, 0, 0, 1941);
                     break;
                 default:
@@ -108,11 +108,11 @@ namespace RefitCenter
         {
             switch (Utility.Work.mScenarioName)
             {
-                case "Blitz":
+                case Utility.SCEN_BLITZ:
                     camp1Lbl.Content = "Blitz";
                     camp2Lbl.Content = "(Dbl Tank)";
                     break;
-                case "Siege":
+                case Utility.SCEN_SIEGE:
                     camp1Lbl.Content = "Siege";
                     camp2Lbl.Content = "(Dbl Arty)";
                     break;
@@ -168,12 +168,12 @@ namespace RefitCenter
         /// </summary>
         private void SetProgressGoal(int aStartYear)
         {
-            if (aStartYear == 1936)
+            if (aStartYear == Utility.START_YEAR)
                 Utility.Work.mProgressGoal = 50;
             else
                 Utility.Work.mProgressGoal = 100;
 
-            if (Utility.Work.mScenarioName == "Blitz" || Utility.Work.mScenarioName == "Siege")
+            if (Utility.Work.mScenarioName == Utility.SCEN_BLITZ || Utility.Work.mScenarioName == Utility.SCEN_SIEGE)
                 Utility.Work.mProgressGoal += 50;
 
             Utility.Work.mProgressGoal += Utility.rnd.Next(50);
@@ -188,15 +188,15 @@ namespace RefitCenter
             int randRoll = Utility.rnd.Next(4);
             if (randRoll > 2)
             {
-                Utility.Work.mScenarioName = "Siege";
+                Utility.Work.mScenarioName = Utility.SCEN_SIEGE;
             }
             else if (randRoll > 1)
             {
-                Utility.Work.mScenarioName = "Blitz";
+                Utility.Work.mScenarioName = Utility.SCEN_BLITZ;
             }
             else
             {
-                Utility.Work.mScenarioName = "Advance";
+                Utility.Work.mScenarioName = Utility.SCEN_ADVANCE;
             }
         }
 
@@ -284,7 +284,7 @@ namespace RefitCenter
         {
             List<ResultLine> lines = new List<ResultLine>();
 
-            for (int year = 1936; year <= aStartYear; year++)
+            for (int year = Utility.START_YEAR; year <= aStartYear; year++)
             {
                 // Only season 0 of the start year is applied, because seasons 1..3 of that year
                 // come during play.
@@ -385,12 +385,12 @@ namespace RefitCenter
             DoYearBaseProduction(Utility.Work.SupplyCl, Utility.Work.CurrentTechL, aStartYear, false, true);
         }
 
-        // 3. DoSeasonProduction - Runs every season to do some extra production and taking away.
+        // Runs every season to do some extra production and taking away.
         public void DoSeasonProduction(CommodityList aComL, TechList aTechL, int aYear)
         {
             CommodityItem ci;
 
-            int ydiff = (aYear - 1936) * 2;
+            int ydiff = (aYear - Utility.START_YEAR) * 2;
 
             // The index is drawn over the introduced techs, so only those can lose or gain stock.
             var techL = aTechL.GetAllIntroOrProd();
@@ -426,7 +426,7 @@ namespace RefitCenter
             int idx, baseAmount;
             CommodityItem ci;
 
-            int ydiff = (aYear - 1936) * 2;
+            int ydiff = (aYear - Utility.START_YEAR) * 2;
             // The first year gets 10 more, so a 1936 cost-2 item starts at 25 + 0 + 10 = 35.
             if (aIsFirstYear)
             {
@@ -519,16 +519,16 @@ namespace RefitCenter
         /// </summary>
         private void LoadGameAction(object arg1)
         {
-            if (!File.Exists(@"Scenarios\save.xml"))
+            if (!File.Exists(Utility.SaveFileName))
             {
-                Utility.SoundManager.StartSound("Beep");
+                Utility.SoundManager.StartSound(Utility.SOUND_BEEP);
                 MessageBox.ShowError(@"No 'Scenarios\save.xml' file to read in");
                 return;
             }
 
-            if (!Utility.Work.ReadFile(@"Scenarios\save.xml", false))
+            if (!Utility.Work.ReadFile(Utility.SaveFileName, false))
             {
-                Utility.SoundManager.StartSound("Beep");
+                Utility.SoundManager.StartSound(Utility.SOUND_BEEP);
                 MessageBox.ShowError("LoadGameAction: Read Scenarios\\save.xml failed");
                 return;
             }
@@ -593,9 +593,9 @@ namespace RefitCenter
         private void SaveGameAction(object arg1)
         {
             Utility.Work.mNumChoices = supplyBottomUc.NumChoices;
-            if (!Utility.Work.WriteFile(@"Scenarios\save.xml"))
+            if (!Utility.Work.WriteFile(Utility.SaveFileName))
             {
-                Utility.SoundManager.StartSound("Beep");
+                Utility.SoundManager.StartSound(Utility.SOUND_BEEP);
                 MessageBox.ShowError("saveGame_Click: Write save.xml failed");
                 return;
             }
@@ -610,17 +610,15 @@ namespace RefitCenter
         /// </summary>
         private void MouseWheelAction(object arg1)
         {
-            int? cb = arg1 as int?;
+            int? delta = arg1 as int?;
 
-            // Not used.
-            int oldPix = ZoomLevelToPixSize();
-            Point? aPos = map1.GetBoardPtFromMousePosition();
+            Point? mousePos = map1.GetBoardPtFromMousePosition();
 
-            if (cb > 0 && Utility.ZoomLevel < 4)
+            if (delta > 0 && Utility.ZoomLevel < 4)
             {
                 Utility.ZoomLevel++;
             }
-            else if (cb < 0 && Utility.ZoomLevel > 1)
+            else if (delta < 0 && Utility.ZoomLevel > 1)
             {
                 Utility.ZoomLevel--;
             }
@@ -630,16 +628,16 @@ namespace RefitCenter
             }
 
             map1.SetNumberVisibleRowsCols();
-            if (aPos != null)
+            if (mousePos != null)
             {
                 // Centring on the mouse square. For example, a mouse at column 5 with 4 visible
                 // columns gives a left edge of 3. It is clamped at 0 but not at the far edge.
                 int midCols = map1.NumVisibleCols / 2;
                 int midRows = map1.NumVisibleRows / 2;
-                int x = (aPos?.X - midCols) ?? 0;
+                int x = (mousePos?.X - midCols) ?? 0;
                 if (x < 0)
                     x = 0;
-                int y = (aPos?.Y - midRows) ?? 0;
+                int y = (mousePos?.Y - midRows) ?? 0;
                 if (y < 0)
                     y = 0;
                 map1.UpperLeftPosition = new Point(x, y);
@@ -713,11 +711,11 @@ namespace RefitCenter
             {
                 if (e.Data.GetData("myFormat") is SupplyUc.CiIdx ciIdx)
                 {
-                    int ittype = CommodityItem.ToItemLevel(ciIdx.Ci.NameValue);
+                    int itemLevel = CommodityItem.ToItemLevel(ciIdx.Ci.NameValue);
                     int val;
                     // Amount per swap by item level: 6 for level 1, 5 for level 2, 7 for any
                     // other. It is capped at the HQ stock, so with 3 left only 3 move.
-                    switch (ittype)
+                    switch (itemLevel)
                     {
                         case 1:
                             val = 6;
@@ -742,7 +740,7 @@ namespace RefitCenter
                     else
                     {
                         // An empty or missing HQ item only plays a sound; no turn passes.
-                        Utility.PlaySecondSound("zzzt");
+                        Utility.PlaySecondSound(Utility.SOUND_ZZZT);
                     }
                 }
             }
@@ -887,8 +885,8 @@ namespace RefitCenter
 
             mIgnoreEvents = true;
 
-            Point? aPos = arg1 as Point?;
-            if (!SetFromDisplayPos(aPos, out int displayRow, out int displayCol, out int boardRow, out int boardCol,
+            Point? displayPos = arg1 as Point?;
+            if (!SetFromDisplayPos(displayPos, out int displayRow, out int displayCol, out int boardRow, out int boardCol,
                 out Square sq))
             {
                 logger.Info("SdMouseMoveAction:1: SetFromBoardPos failed, setting help1 to ''");
@@ -909,8 +907,7 @@ namespace RefitCenter
         }
 
         /// <summary>
-        /// Left click only ends a turn, and only on a board square. The shift state is read but
-        /// does not change anything.
+        /// Left click only ends a turn, and only on a board square.
         /// </summary>
         private void LeftButtonUpAction(object arg1)
         {
@@ -918,9 +915,6 @@ namespace RefitCenter
             {
                 return;
             }
-
-            bool shifted = (Keyboard.GetKeyStates(Key.LeftShift) & KeyStates.Down) > 0 ||
-                           (Keyboard.GetKeyStates(Key.RightShift) & KeyStates.Down) > 0;
 
             mIgnoreEvents = true;
             if (!SetFromDisplayPos(arg1 as Point?, out int displayRow, out int displayCol, out int boardRow, out int boardCol,
@@ -946,12 +940,9 @@ namespace RefitCenter
                 return;
             }
 
-            bool shifted = (Keyboard.GetKeyStates(Key.LeftShift) & KeyStates.Down) > 0 ||
-                           (Keyboard.GetKeyStates(Key.RightShift) & KeyStates.Down) > 0;
-
             mIgnoreEvents = true;
             if (!SetFromDisplayPos(arg1 as Point?, out int displayRow, out int displayCol, out int boardRow, out int boardCol,
-                out Square tmpSquare))
+                out _))
             {
                 mIgnoreEvents = false;
                 return;
@@ -974,29 +965,29 @@ namespace RefitCenter
             // The sound is picked from the gain share, gain / (gain + disperse). Above 0.9 is best
             // and 0.5 or less is worst. This divides by zero when both are 0.
             int lgain = sq.mUnit.UnitGain(out int disperse);
-            Unit.UnitType tmpType = sq.mUnit.UType;
+            Unit.UnitType unitType = sq.mUnit.UType;
             sq.mUnit = null;
-            double gr = (lgain * 1.0) / (lgain + disperse);
-            if (gr > 0.9)
+            double gainShare = (lgain * 1.0) / (lgain + disperse);
+            if (gainShare > 0.9)
             {
-                Utility.SoundManager.StartSound("yeah");
+                Utility.SoundManager.StartSound(Utility.SOUND_YEAH);
             }
-            else if (gr > 0.5)
+            else if (gainShare > 0.5)
             {
-                Utility.SoundManager.StartSound("Chop2");
+                Utility.SoundManager.StartSound(Utility.SOUND_CHOP);
             }
             else
             {
-                Utility.SoundManager.StartSound("Chickens2");
+                Utility.SoundManager.StartSound(Utility.SOUND_CHICKEN);
             }
 
             ReloadSquares();
             // The doubling comes after the sound, so the sound is chosen from the undoubled share.
-            if (Utility.Work.mScenarioName == "Blitz" && tmpType == Unit.UnitType.TANK)
+            if (Utility.Work.mScenarioName == Utility.SCEN_BLITZ && unitType == Unit.UnitType.TANK)
             {
                 lgain = lgain * 2;
             }
-            else if (Utility.Work.mScenarioName == "Siege" && tmpType == Unit.UnitType.ARTY)
+            else if (Utility.Work.mScenarioName == Utility.SCEN_SIEGE && unitType == Unit.UnitType.ARTY)
             {
                 lgain = lgain * 2;
             }
@@ -1019,20 +1010,19 @@ namespace RefitCenter
             if (Utility.rnd.Next(10) >= 8)
             {
                 UpdateWarProgress(Utility.Work.mFriendlyProgress - (Utility.rnd.Next(8) + 2), 0);
-                Utility.PlaySecondSound("ouch3");
+                Utility.PlaySecondSound(Utility.SOUND_OUCH);
             }
 
-            int newPix = ZoomLevelToPixSize();
             if (gain != 0)
             {
                 ReloadSquares();
             }
 
             string reason;
-            List<Utility.GameEndType> getLis = Utility.Work.GetGameEndTypes();
+            List<Utility.GameEndType> endTypes = Utility.Work.GetGameEndTypes();
             // A game end returns before the turn count rises, so an ending turn brings no new unit
             // or season.
-            if (Utility.Work.Board.IsGameEnding(getLis, out Utility.GameEndType endType, out reason))
+            if (Utility.Work.Board.IsGameEnding(endTypes, out Utility.GameEndType endType, out reason))
             {
                 GameEnd(endType, reason);
                 mIgnoreEvents = false;
@@ -1041,17 +1031,17 @@ namespace RefitCenter
 
             Utility.Work.mTurn++;
             // Turns between arrivals: 2 in season 1, 4 in season 3, 3 otherwise.
-            int roll = 3;
+            int turnsPerArrival = 3;
             if (Utility.Work.mSeason == 1)
             {
-                roll = 2;
+                turnsPerArrival = 2;
             }
             else if (Utility.Work.mSeason == 3)
             {
-                roll = 4;
+                turnsPerArrival = 4;
             }
 
-            if (Utility.Work.mTurn % roll == 0)
+            if (Utility.Work.mTurn % turnsPerArrival == 0)
             {
                 BringInNewUnit();
             }
@@ -1066,7 +1056,7 @@ namespace RefitCenter
                     Utility.Work.mMonth = 0;
                     Utility.Work.mSeason++;
                     DoSeasonProduction(Utility.Work.GetHqList(), Utility.Work.CurrentTechL, Utility.Work.mYear);
-                    Utility.PlaySecondSound("CashRegister");
+                    Utility.PlaySecondSound(Utility.SOUND_CHING);
                     FillSupplyUcs();
                     // The wrap comes after DoSeasonProduction, so season-4 production still uses
                     // the old year.
@@ -1099,14 +1089,14 @@ namespace RefitCenter
         /// </summary>
         private void BringInNewUnit()
         {
-            int aR, aC;
+            int row, col;
             CommodityList cl = new CommodityList();
-            DetermineBoardEntryLocation(out aR, out aC);
-            if (aR < 0)
+            DetermineBoardEntryLocation(out row, out col);
+            if (row < 0)
                 return;
             Unit.UnitType unitType = DetermineNewUnitType(cl);
-            Unit newUnit = new Unit(new Point(aC * 150, aR * 150), unitType, Unit.Area.LOCAL, cl);
-            Utility.Work.Board.Squares[aR][aC].mUnit = newUnit;
+            Unit newUnit = new Unit(new Point(col * 150, row * 150), unitType, Unit.Area.LOCAL, cl);
+            Utility.Work.Board.Squares[row][col].mUnit = newUnit;
             ReloadSquares();
         }
 
@@ -1186,15 +1176,15 @@ namespace RefitCenter
             Utility.Work.VictoryProgressL.UpdateYearStatus(Utility.Work.mYear, strategic);
             if (strategic == "Advantage" || strategic == "Won the War" || strategic == "Favorable Armistice")
             {
-                Utility.PlaySecondSound("Applause");
+                Utility.PlaySecondSound(Utility.SOUND_APPLAUSE);
             }
             else if (strategic == "VICTORY")
             {
-                Utility.PlaySecondSound("ship2bell");
+                Utility.PlaySecondSound(Utility.SOUND_BELL);
             }
             else
             {
-                Utility.PlaySecondSound("defeat");
+                Utility.PlaySecondSound(Utility.SOUND_DEFEAT);
             }
             GameEndCommon(strategic, reason);
         }
@@ -1235,7 +1225,7 @@ namespace RefitCenter
                         return "Advantage";
                     }
 
-                    if (Utility.Work.mYear >= 1945)
+                    if (Utility.Work.mYear >= Utility.END_YEAR)
                     {
                         if (aEndType == Utility.GameEndType.CAMPAIGN_WON)
                         {
@@ -1271,12 +1261,12 @@ namespace RefitCenter
                 }
             }
 
-            if (aEndType == Utility.GameEndType.CAMPAIGN_WON && (Utility.Work.mYear >= 1945))
+            if (aEndType == Utility.GameEndType.CAMPAIGN_WON && (Utility.Work.mYear >= Utility.END_YEAR))
             {
                 return "Won the War";
             }
 
-            if (Utility.Work.mYear >= 1945)
+            if (Utility.Work.mYear >= Utility.END_YEAR)
                 return "DEFEAT";
 
             return "Inconclusive";
@@ -1520,14 +1510,14 @@ namespace RefitCenter
             sq = null;
             if (aDisplayPos == null)
                 return false;
-            Point dxy = (Point)aDisplayPos;
-            aDisplayRow = (int)dxy.Y;
-            aDisplayCol = (int)dxy.X;
+            Point displayPt = aDisplayPos.Value;
+            aDisplayRow = displayPt.Y;
+            aDisplayCol = displayPt.X;
 
-            Point onelimitBottomRight = map1.DisplayToBoardCoord(aDisplayRow, aDisplayCol);
+            Point boardPt = map1.DisplayToBoardCoord(aDisplayRow, aDisplayCol);
 
-            aBoardCol = (int)onelimitBottomRight.X;
-            aBoardRow = (int)onelimitBottomRight.Y;
+            aBoardCol = boardPt.X;
+            aBoardRow = boardPt.Y;
             sq = Utility.Work.Board.GetSquare(aBoardRow, aBoardCol);
             if (sq == null)
                 return false;

@@ -42,8 +42,6 @@ namespace RefitCenter
             {
                 return;
             }
-            string name = fa.Name;
-            string name2 = fa.nameLbl.Content.ToString();
 
             fa.AdjustAmt(+1);
             // Each plus spends one unit of the budget shown in availLbl.
@@ -61,8 +59,6 @@ namespace RefitCenter
             {
                 return;
             }
-            string name = fa.Name;
-            string name2 = fa.nameLbl.Content.ToString();
 
             fa.AdjustAmt(-1);
 

@@ -73,28 +73,28 @@ namespace RefitCenter
 				return;
 			var rc = RectCanvas.CreateImageRectangle(img, "comrt_" + i, "comrt_" + i);
 			var hqCi = aHqList.GetName(ci.NameValue);
-			Brush bt;
+			Brush br;
 			// Tint follows headquarters stock: none or below 1 is gray, 1 to 9 is gold, 10 and up
 			// is green.
 			if (hqCi == null || hqCi.AmountValue < 1)
-				bt = Brushes.DarkGray;
+				br = Brushes.DarkGray;
 			else if (hqCi.AmountValue < 10)
-				bt = Brushes.Goldenrod;
+				br = Brushes.Goldenrod;
 			else
-				bt = Brushes.DarkGreen;
+				br = Brushes.DarkGreen;
 
-			var bt2 = new Button
-				{Content = rc, Tag = i, Background = bt};
-			bt2.Click += ComBt_Click;
-			bt2.DragLeave += comBt_DragLeave;
-			bt2.PreviewMouseLeftButtonDown += comBt_PreviewMouseLeftButtonDown;
-			bt2.PreviewMouseMove += comBt_PreviewMouseMove;
-			bt2.MouseUp += comBt_MouseUp;
-			supplyGr.Children.Add(bt2);
-			Grid.SetColumn(bt2, colIdx);
-			Grid.SetColumnSpan(bt2, 1);
-			Grid.SetRow(bt2, rowIdx);
-			Grid.SetRowSpan(bt2, 1);
+			var comBt = new Button
+				{Content = rc, Tag = i, Background = br};
+			comBt.Click += ComBt_Click;
+			comBt.DragLeave += comBt_DragLeave;
+			comBt.PreviewMouseLeftButtonDown += comBt_PreviewMouseLeftButtonDown;
+			comBt.PreviewMouseMove += comBt_PreviewMouseMove;
+			comBt.MouseUp += comBt_MouseUp;
+			supplyGr.Children.Add(comBt);
+			Grid.SetColumn(comBt, colIdx);
+			Grid.SetColumnSpan(comBt, 1);
+			Grid.SetRow(comBt, rowIdx);
+			Grid.SetRowSpan(comBt, 1);
 
 			var amtLab = new Label
 			{
