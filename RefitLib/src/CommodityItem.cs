@@ -197,18 +197,18 @@ namespace RefitLib {
 
     // Used for Gold Standard
     internal void DetermineGain(ref int gain, ref int minus, string aLevel1Name, string aLevel2Name, string aLevel3Name, string aCorrectName) {
-      int temp = 4;
+      int levelGain = 4;
       int subtract = 0;
       // Start with a base value, increased by color level
       int divisor = 1;
       if (this.NameValue == aLevel1Name) { // Yellow
-        temp = 6;
+        levelGain = 6;
       }
       else if (this.NameValue == aLevel2Name) { // Orange
-        temp = 8;
+        levelGain = 8;
       }
       else if (this.NameValue == aLevel3Name) { // Red (Green is 4)
-        temp = 10;
+        levelGain = 10;
       }
       if (NameValue != aCorrectName) {
         divisor *= 2;
@@ -220,12 +220,12 @@ namespace RefitLib {
       // Max gives divisor 4, kept 8/4=2, so gain +2 and minus +6. Base 6 with divisor 4 keeps 1
       // and subtracts 5.
       if (divisor != 1) {
-        int subtractPiece = temp / divisor;
-        subtract = temp - subtractPiece;
+        int kept = levelGain / divisor;
+        subtract = levelGain - kept;
         minus = minus + subtract;
-        temp -= subtract;
+        levelGain -= subtract;
       }
-      gain = gain + temp;
+      gain = gain + levelGain;
     }
 
     // Read/Write to file
@@ -248,18 +248,18 @@ namespace RefitLib {
     /// wrapped.
     /// </summary>
     public CommodityItem FromXML(string xml) {
-      CommodityItem theBuilding = null;
+      CommodityItem result = null;
       if (xml != null && xml.Length > 0) {
         try {
           XmlSerializer serializer = new XmlSerializer(typeof(CommodityItem));
-          theBuilding = (CommodityItem)serializer.Deserialize(new StringReader(xml));
+          result = (CommodityItem)serializer.Deserialize(new StringReader(xml));
         }
         catch (Exception ex) {
           logger.Error("FromXML: Got exception '" + ex + "'");
           throw new Exception("FromXML", ex);
         }
       }
-      return theBuilding;
+      return result;
     }
     /// <summary>
     /// Any exception, including one rethrown by ToXML, is logged at Info and reported as false
@@ -286,8 +286,8 @@ namespace RefitLib {
           xml = sr.ReadToEnd();
           sr.Close();
         }
-        CommodityItem temp = FromXML(xml);
-        Set(temp);
+        CommodityItem loaded = FromXML(xml);
+        Set(loaded);
       }
       catch (Exception ex) {
         logger.Info("ReadFile: Got exception '" + ex + "'");
@@ -540,7 +540,7 @@ namespace RefitLib {
       }
       // The suffix goes between the base name and the choice digit. Troop1, selected, non-rd, size
       // 40 gives "Images/troopsel1_40.png"; Food0 at 16 gives "Images/food0_16.png".
-      return "Images/" + imageName.ToString() + choice + "_" + aSize + ".png";
+      return "Images/" + imageName + choice + "_" + aSize + ".png";
     }
     // eg. ForeignItemForCategory(CommodityItem.COMMOD_TROOP_CAT)
     public static string ForeignItemForCategory(string aCategory) {

@@ -205,8 +205,8 @@ namespace RefitLib {
             return null;
         }  // - End of GetCompleted
 
-        /// <summary>look for and return List idx with specific Turn value</summary>
-        public int FindTurn(int aValue) {
+        /// <summary>look for and return List idx with specific Year value</summary>
+        public int FindYear(int aValue) {
             // Matches on YearValue. The first item with that year is returned, whatever its
             // season.
             for (int idx = 0; idx < mTheList.Count; idx++) {
@@ -215,17 +215,17 @@ namespace RefitLib {
                 }
             }
             return -1;
-        }  // - End of FindTurn
+        }  // - End of FindYear
 
-        /// <summary>return List item with specific Turn value</summary>
-        public EventItem GetTurn(int aValue) {
+        /// <summary>return List item with specific Year value</summary>
+        public EventItem GetYear(int aValue) {
             foreach (EventItem i in mTheList) {
                 if (i.YearValue == aValue) {
                     return i;
                 }
             }
             return null;
-        }  // - End of GetTurn
+        }  // - End of GetYear
 
         /// <summary>look for and return List idx with specific StringArg1 value</summary>
         public int FindStringArg1(string aValue) {
@@ -340,8 +340,7 @@ namespace RefitLib {
                 XmlSerializer x = new XmlSerializer(typeof(EventList));
                 using (StringWriter sb = new Utf8StringWriter()) {
                     x.Serialize(sb, this);
-                    string s_out = sb.ToString();
-                    return s_out;
+                    return sb.ToString();
                 }
             } catch( Exception ex ) {
                 logger.Error("ToXML: Exception '"+ex+"'");
@@ -397,8 +396,8 @@ namespace RefitLib {
                     xml = sr.ReadToEnd();
                     sr.Close();
                 }
-                EventList xxx = FromXML(xml);
-                this.Set(xxx);
+                EventList loaded = FromXML(xml);
+                this.Set(loaded);
             }
             catch (Exception ex) {
                 logger.Info("ReadFile: Got exception '"+ex+"'" );
@@ -489,24 +488,24 @@ namespace RefitLib {
         public static EventList BuildSample(int aValue) {
             // Always three items with CurIdx 1. Values 1 to 3 repeat that sample three times, and
             // any other value uses sample -1.
-            EventList aList = new EventList( new List<EventItem>(),1 );
+            EventList list = new EventList( new List<EventItem>(),1 );
             if ((aValue == 1)||(aValue == 2)||(aValue == 3)) {
-                EventItem xxx = EventItem.BuildSample(aValue);
-                aList.AddItem(xxx);
-                xxx = EventItem.BuildSample(aValue);
-                aList.AddItem(xxx);
-                xxx = EventItem.BuildSample(aValue);
-                aList.AddItem(xxx);
+                EventItem item = EventItem.BuildSample(aValue);
+                list.AddItem(item);
+                item = EventItem.BuildSample(aValue);
+                list.AddItem(item);
+                item = EventItem.BuildSample(aValue);
+                list.AddItem(item);
             }
             else {
-                EventItem xxx = EventItem.BuildSample(-1);
-                aList.AddItem(xxx);
-                xxx = EventItem.BuildSample(-1);
-                aList.AddItem(xxx);
-                xxx = EventItem.BuildSample(-1);
-                aList.AddItem(xxx);
+                EventItem item = EventItem.BuildSample(-1);
+                list.AddItem(item);
+                item = EventItem.BuildSample(-1);
+                list.AddItem(item);
+                item = EventItem.BuildSample(-1);
+                list.AddItem(item);
             }
-            return aList;
+            return list;
         } // -- End of BuildSample
 
         /// <summary>Update the current instance to use some different test input values</summary>
@@ -530,8 +529,8 @@ namespace RefitLib {
             // this pass. An event runs only when its year and season both equal the current ones.
             // If processing returns false, the item stays pending but runs again only if this
             // method is called again with that same year and season.
-            int ccc = mTheList.Count;
-            for( int idx = 0; idx < ccc; idx++ ) {
+            int count = mTheList.Count;
+            for( int idx = 0; idx < count; idx++ ) {
                 EventItem anItem = mTheList[idx];
                 if((!anItem.CompletedValue) && (aYear == anItem.YearValue) && (aSeason == anItem.SeasonValue)) {
                     bool done = ProcessGameEvent(anItem, aCanvas, aMessages, aYear, aSeason, aUpdateSupplyUc);

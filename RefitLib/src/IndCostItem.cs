@@ -149,8 +149,7 @@ namespace RefitLib {
                 XmlSerializer x = new XmlSerializer(typeof(IndCostItem));
                 using (StringWriter sb = new Utf8StringWriter()) {
                     x.Serialize(sb, this);
-                    string s_out = sb.ToString();
-                    return s_out;
+                    return sb.ToString();
                 }
             } catch( Exception ex ) {
                 logger.Error("ToXML: Exception '"+ex+"'");
@@ -205,8 +204,8 @@ namespace RefitLib {
                     xml = sr.ReadToEnd();
                     sr.Close();
                 }
-                IndCostItem xxx = FromXML(xml);
-                this.Set(xxx);
+                IndCostItem loaded = FromXML(xml);
+                this.Set(loaded);
             }
             catch (Exception ex) {
                 logger.Info("ReadFile: Got exception '"+ex+"'" );

@@ -329,7 +329,7 @@ namespace RefitLib
         /// </summary>
         public PlayerList FromXML( string xml )
         {
-            PlayerList aValue = null;
+            PlayerList result = null;
 
             if( xml != null && xml.Length > 0 )
             {
@@ -338,7 +338,7 @@ namespace RefitLib
                     System.Xml.Serialization.XmlSerializer ser =
                         new System.Xml.Serialization.XmlSerializer
                             ( typeof(PlayerList) );
-                    aValue = (PlayerList)ser.Deserialize( new System.IO.StringReader( xml ) );
+                    result = (PlayerList)ser.Deserialize( new System.IO.StringReader( xml ) );
                 }
                 catch( System.Exception ex )
                 {
@@ -346,7 +346,7 @@ namespace RefitLib
                     throw new System.Exception( "FromXML", ex );
                 }
             }
-            return aValue ;
+            return result ;
         }
 
         public bool WriteFile( string fileName )
@@ -376,7 +376,7 @@ namespace RefitLib
         public bool ReadFile( string fileName )
         {
             string xml ;
-            PlayerList aValue ;
+            PlayerList loaded ;
 
             try
             {
@@ -387,8 +387,8 @@ namespace RefitLib
                     // Set runs only after parsing succeeds, so a parse error keeps the current
                     // contents. An empty file yields null, and the exception Set then raises is
                     // caught below, giving false.
-                    aValue = FromXML( xml );
-                    Set( aValue ) ;
+                    loaded = FromXML( xml );
+                    Set( loaded ) ;
                 }
             }
             catch( System.Exception ex )
@@ -406,14 +406,14 @@ namespace RefitLib
         {
             // The new list's mCurIdx is still -1, so GetCurrentSide gives UNKNOWN until a turn
             // index is set.
-            PlayerList aList = new PlayerList() ;
+            PlayerList list = new PlayerList() ;
 
             // Players are added WHITE then BLACK, which fixes their indices at 0 and 1.
-            aList.AddItem( new PlayerItem( Utility.Side.WHITE, "Player 1",
+            list.AddItem( new PlayerItem( Utility.Side.WHITE, "Player 1",
                                            new CommodityList() ) );
-            aList.AddItem( new PlayerItem( Utility.Side.BLACK, "Player 2",
+            list.AddItem( new PlayerItem( Utility.Side.BLACK, "Player 2",
                                            new CommodityList() ) );
-            return aList ;
+            return list ;
         }
 
         public Utility.Side GetCurrentSide()

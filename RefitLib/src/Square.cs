@@ -65,7 +65,7 @@ namespace RefitLib {
 
       // Frame stage is fixed at 1, so the path is always the first frame, e.g. base name "Tank"
       // with size 32 gives "Images/Tank1_32.png".
-      lRelPath = $"Images/{lRelPath.ToString()}{animStage.ToString()}_{aSize}.png";
+      lRelPath = $"Images/{lRelPath}{animStage}_{aSize}.png";
 
       return lRelPath;
     } // GetImageRelPath

@@ -182,7 +182,7 @@ namespace RefitLib
 
         public TechItem FromXML( string xml )
         {
-            TechItem aValue = null;
+            TechItem result = null;
 
             // Null or empty input returns null without throwing.
             if( xml != null && xml.Length > 0 )
@@ -192,7 +192,7 @@ namespace RefitLib
                     System.Xml.Serialization.XmlSerializer ser =
                         new System.Xml.Serialization.XmlSerializer( typeof(TechItem) );
                     System.IO.StringReader strReader = new System.IO.StringReader( xml );
-                    aValue = (TechItem)ser.Deserialize( strReader );
+                    result = (TechItem)ser.Deserialize( strReader );
                     strReader.Dispose();
                 }
                 catch( System.Exception ex )
@@ -201,7 +201,7 @@ namespace RefitLib
                     throw new System.Exception( "FromXML", ex );
                 }
             }
-            return aValue ;
+            return result ;
         }
 
         public bool WriteFile( string fileName )
@@ -230,7 +230,7 @@ namespace RefitLib
         public bool ReadFile( string fileName )
         {
             string xml ;
-            TechItem aValue ;
+            TechItem loaded ;
 
             try
             {
@@ -241,8 +241,8 @@ namespace RefitLib
                     // Set runs only after a successful parse, so a failed read leaves the fields
                     // as they were. An empty file gives null, Set throws, and the catch returns
                     // false.
-                    aValue = FromXML( xml );
-                    Set( aValue ) ;
+                    loaded = FromXML( xml );
+                    Set( loaded ) ;
                 }
             }
             catch( System.Exception ex )

@@ -137,8 +137,8 @@ namespace RefitLib
         {
             // The stored object is a new TechItem built from item, so later edits the caller makes
             // to item do not reach the list.
-            TechItem self = new TechItem (item);
-            mTheList.Add (self);
+            TechItem copy = new TechItem (item);
+            mTheList.Add (copy);
         }
 
 
@@ -388,20 +388,20 @@ namespace RefitLib
         {
             // Builds a new instance and leaves this one unchanged; ReadFile copies the result in
             // with Set.
-            TechList self = null;
+            TechList result = null;
 
             // Null or empty input returns null without throwing; malformed XML throws.
             if (xml != null && xml.Length > 0) {
                 try {
                     XmlSerializer mySerializer = new XmlSerializer (typeof(TechList));
-                    self = (TechList)mySerializer.Deserialize (new StringReader (xml));
+                    result = (TechList)mySerializer.Deserialize (new StringReader (xml));
                 }
                 catch (Exception e) {
                     logger.Error ("FromXML: Got exception '" + e + "'");
                     throw new Exception ("FromXML", e);
                 }
             }
-            return (self);
+            return (result);
         }
 
 

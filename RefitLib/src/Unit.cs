@@ -156,13 +156,12 @@ namespace RefitLib {
       Grid.SetRowSpan(imgUnit, 7);
 
       // add commodities
-      CommodityList lclzd = this.Commodities;
       List<string> oPillars = new List<string>();
       List<string> oBags = new List<string>();
 
-      for (int commIndx = 0; commIndx < lclzd.GetCount(); commIndx++) {
+      for (int commIndx = 0; commIndx < this.Commodities.GetCount(); commIndx++) {
         List<string> curCom = oPillars;
-        CommodityItem ci = lclzd[commIndx];
+        CommodityItem ci = this.Commodities[commIndx];
 
         // The icon is drawn marked when the desired item in the same category has a different
         // NameValue than the item held.
@@ -232,53 +231,53 @@ namespace RefitLib {
       // Cleared first because DetermineGain only adds to the totals passed by ref.
       aMinus = 0;
 
-      CommodityItem ciT1;
-      ciT1 = this.Commodities.GetCategory("Troop");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Troop1", "Troop2", "Troop3", ciT1T.NameValue);
+      CommodityItem held;
+      held = this.Commodities.GetCategory("Troop");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Troop1", "Troop2", "Troop3", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Weapon");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Weapon1", "Weapon2", "Weapon3", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Weapon");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Weapon1", "Weapon2", "Weapon3", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Trans");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Trans1", "Trans2", "Trans3", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Trans");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Trans1", "Trans2", "Trans3", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Tank");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Tankc1", "Tankc2", "Tankc3", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Tank");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Tankc1", "Tankc2", "Tankc3", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Food");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Food0", "Food0", "Food0", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Food");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Food0", "Food0", "Food0", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Fuel");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Fuel0", "Fuel0", "Fuel0", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Fuel");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Fuel0", "Fuel0", "Fuel0", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Ammo");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Ammo0", "Ammo0", "Ammo0", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Ammo");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Ammo0", "Ammo0", "Ammo0", desired.NameValue);
       }
 
-      ciT1 = this.Commodities.GetCategory("Spiritual");
-      if (ciT1 != null) {
-        CommodityItem ciT1T = this.DesiredCommodities.GetCategory(ciT1.Category);
-        ciT1.DetermineGain(ref iRet, ref aMinus, "Bible0", "Bible0", "Bible0", ciT1T.NameValue);
+      held = this.Commodities.GetCategory("Spiritual");
+      if (held != null) {
+        CommodityItem desired = this.DesiredCommodities.GetCategory(held.Category);
+        held.DetermineGain(ref iRet, ref aMinus, "Bible0", "Bible0", "Bible0", desired.NameValue);
       }
 
       return iRet;

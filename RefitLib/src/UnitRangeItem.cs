@@ -295,19 +295,19 @@ namespace RefitLib
         {
             // Builds a new instance and leaves this one unchanged; null or empty input returns
             // null, and malformed XML throws.
-            UnitRangeItem self = null;
+            UnitRangeItem result = null;
 
             if (xml != null && xml.Length > 0) {
                 try {
                     XmlSerializer mySerializer = new XmlSerializer (typeof(UnitRangeItem));
-                    self = (UnitRangeItem)mySerializer.Deserialize (new StringReader (xml));
+                    result = (UnitRangeItem)mySerializer.Deserialize (new StringReader (xml));
                 }
                 catch (Exception e) {
                     logger.Error ("FromXML: Got exception '" + e + "'");
                     throw new Exception ("FromXML", e);
                 }
             }
-            return (self);
+            return (result);
         }
 
 

@@ -346,8 +346,8 @@ namespace RefitLib
           sr1.Close();
         }
         // An empty file makes FromXML return null, so Set throws and false is returned.
-        VictoryProgressList aItem = FromXML(xml);
-        this.Set(aItem);
+        VictoryProgressList loaded = FromXML(xml);
+        this.Set(loaded);
       }
       catch (Exception e)
       {

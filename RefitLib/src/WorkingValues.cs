@@ -115,7 +115,7 @@ namespace RefitLib
             mAllyProgress = 0;
 
             mSeason = 1;
-            mYear = 1936;
+            mYear = Utility.START_YEAR;
 
             mProgressGoal = 100;
         }
@@ -153,10 +153,10 @@ namespace RefitLib
             // Reading into a scratch instance keeps the rest of this state untouched; only the
             // victory progress is taken from the save.
             WorkingValues wv = new WorkingValues();
-            if (File.Exists("Scenarios\\save.xml")) {
+            if (File.Exists(Utility.SaveFileName)) {
                 // A missing save and a save that fails to load both end in an empty victory
                 // progress list, never in the old one.
-                if (wv.ReadFile("Scenarios\\save.xml", false)) {
+                if (wv.ReadFile(Utility.SaveFileName, false)) {
                     VictoryProgressL = new VictoryProgressList(wv.VictoryProgressL);
                 }
                 else {
@@ -270,27 +270,27 @@ namespace RefitLib
             // Names are matched case-sensitively, so a different capitalization falls through to
             // the empty list.
             switch (mScenarioName) {
-                case "Advance":
-                case "Blitz":
-                case "Siege":
+                case Utility.SCEN_ADVANCE:
+                case Utility.SCEN_BLITZ:
+                case Utility.SCEN_SIEGE:
                     return new List<Utility.GameEndType> {
                         Utility.GameEndType.WAR_LOST,
                         Utility.GameEndType.CAMPAIGN_WON,
                         Utility.GameEndType.CAMPAIGN_INCONCLUSIVE
                     };
-                case "camp1938":
+                case Utility.SCEN_CAMP1938:
                     return new List<Utility.GameEndType> {
                         Utility.GameEndType.WAR_LOST,
                         Utility.GameEndType.CAMPAIGN_WON,
                         Utility.GameEndType.CAMPAIGN_INCONCLUSIVE
                     };
-                case "camp1941":
+                case Utility.SCEN_CAMP1941:
                     return new List<Utility.GameEndType> {
                         Utility.GameEndType.WAR_LOST,
                         Utility.GameEndType.CAMPAIGN_WON,
                         Utility.GameEndType.CAMPAIGN_INCONCLUSIVE
                     };
-                case "upheaval":
+                case Utility.SCEN_ANVIL:
                     return new List<Utility.GameEndType> {
                         Utility.GameEndType.WAR_LOST,
                         Utility.GameEndType.CAMPAIGN_WON
