@@ -414,10 +414,10 @@ namespace RefitLib
         public static AtlantisScenarioList CreateSample()
         {
             AtlantisScenarioItem current = new AtlantisScenarioItem();
-            List<AtlantisScenarioItem> mTheList = new List<AtlantisScenarioItem>();
-            mTheList.Add(AtlantisScenarioItem.CreateSample());
-            mTheList.Add(AtlantisScenarioItem.CreateSample());
-            return new AtlantisScenarioList(current, mTheList, 0, "desc", 11, new TechList());
+            List<AtlantisScenarioItem> stages = new List<AtlantisScenarioItem>();
+            stages.Add(AtlantisScenarioItem.CreateSample());
+            stages.Add(AtlantisScenarioItem.CreateSample());
+            return new AtlantisScenarioList(current, stages, 0, "desc", 11, new TechList());
         }
         /// <summary>
         /// Rewinds a saved scenario file to its first stage: stage index 0, evacuated high mark 0,
@@ -461,7 +461,7 @@ namespace RefitLib
         /// </summary>
         public List<ResultLine> UpdateCurrentSetup(int aEvacuated)
         {
-            List<ResultLine> tmpLcl = new List<ResultLine>();
+            List<ResultLine> lines = new List<ResultLine>();
             // This is the live CurrentSetup, not a copy, so every add, remove and level change
             // below stays in it after the call.
             AtlantisScenarioItem setup = this.CurrentSetup;
@@ -472,24 +472,24 @@ namespace RefitLib
             foreach(AtlantisLocSettingItem item in curUpdate.SettingsValue)
             {
                 AtlantisLocSettingItem.CommandType command = item.Command;
-                string IndStr;
+                string industry;
                 int pos;
                 AtlantisLocSettingItem newItem;
                 switch (command)
                 {
                     case AtlantisLocSettingItem.CommandType.ADD:
-                        IndStr = item.IndustryValue;
+                        industry = item.IndustryValue;
                         newItem = new AtlantisLocSettingItem(item);
-                        newItem.IndustryValue = IndStr;
+                        newItem.IndustryValue = industry;
                         // TECH settings have no quadrant in their description. Every other setting
                         // type also names its quadrant.
                         if (newItem.Setting == AtlantisLocSettingItem.SettingType.TECH)
-                            tmpLcl.Add(new ResultLine("New " + newItem.ToDescString(), Brushes.Black,
+                            lines.Add(new ResultLine("New " + newItem.ToDescString(), Brushes.Black,
                                         ResultBox.CenterState.LEFT));
                         else
-                            tmpLcl.Add(new ResultLine("New " + newItem.ToDescString()+" in "+item.QuadrantValue+" quadrant", Brushes.Black,
+                            lines.Add(new ResultLine("New " + newItem.ToDescString()+" in "+item.QuadrantValue+" quadrant", Brushes.Black,
                                         ResultBox.CenterState.LEFT));
-                        tmpLcl.Add(new ResultLine());
+                        lines.Add(new ResultLine());
                         // The setup gets its own copy of the stage entry, so later upgrades to the
                         // setup leave the stage definition unchanged.
                         setup.SettingsValue.AddItem(newItem);
@@ -522,9 +522,9 @@ namespace RefitLib
                             setup.SettingsValue[pos].LevelValue++;
                             newItem = new AtlantisLocSettingItem(item);
                             newItem.LevelValue = setup.SettingsValue[pos].LevelValue;
-                            tmpLcl.Add(new ResultLine("Upgraded " + newItem.ToDescString(), Brushes.Black,
+                            lines.Add(new ResultLine("Upgraded " + newItem.ToDescString(), Brushes.Black,
                                         ResultBox.CenterState.LEFT));
-                            tmpLcl.Add(new ResultLine());
+                            lines.Add(new ResultLine());
                         }
                         break;
                 }
@@ -533,8 +533,8 @@ namespace RefitLib
             // steps would mean "Larger Island" is never reported.
             if (curUpdate.SettingsValue.IslandSizeValue > setup.SettingsValue.IslandSizeValue)
             {
-                tmpLcl.Add(new ResultLine("Larger Island", Brushes.DarkGreen, ResultBox.CenterState.LEFT));
-                tmpLcl.Add(new ResultLine());
+                lines.Add(new ResultLine("Larger Island", Brushes.DarkGreen, ResultBox.CenterState.LEFT));
+                lines.Add(new ResultLine());
             }
             setup.SettingsValue.IslandSizeValue = curUpdate.SettingsValue.IslandSizeValue;
             // This list-level size only ever rises. It keeps the highest evacuated count seen and
@@ -543,12 +543,12 @@ namespace RefitLib
                 this.IslandSizeValue = aEvacuated;
             // Every reported change adds a text line plus a blank spacer line. DELETE adds no
             // lines, so a stage that only removes settings also ends up here.
-            if (tmpLcl.Count < 1)
+            if (lines.Count < 1)
             {
-                tmpLcl.Add(new ResultLine("No further advances", Brushes.DarkGreen, ResultBox.CenterState.LEFT));
-                tmpLcl.Add(new ResultLine());
+                lines.Add(new ResultLine("No further advances", Brushes.DarkGreen, ResultBox.CenterState.LEFT));
+                lines.Add(new ResultLine());
             }
-            return tmpLcl;
+            return lines;
         }
     }
     /// <summary>
@@ -832,27 +832,27 @@ namespace RefitLib
             logger.Info("BuildSample: aValue='" + aValue + "'");
             if (aValue == 1)
             {
-                AtlantisLocSettingList mSettings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
-                int mGameNumber = 1;
-                int mTbd = 1;
-                String mTbd2 = "aaa";
-                return new AtlantisScenarioItem(mSettings,mGameNumber,mTbd,mTbd2);
+                AtlantisLocSettingList settings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
+                int gameNumber = 1;
+                int tbd = 1;
+                String tbd2 = "aaa";
+                return new AtlantisScenarioItem(settings,gameNumber,tbd,tbd2);
             }
             if (aValue == 2)
             {
-                AtlantisLocSettingList mSettings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
-                int mGameNumber = 2;
-                int mTbd = 2;
-                String mTbd2 = "bbb";
-                return new AtlantisScenarioItem(mSettings,mGameNumber,mTbd,mTbd2);
+                AtlantisLocSettingList settings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
+                int gameNumber = 2;
+                int tbd = 2;
+                String tbd2 = "bbb";
+                return new AtlantisScenarioItem(settings,gameNumber,tbd,tbd2);
             }
             if (aValue == 3)
             {
-                AtlantisLocSettingList mSettings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
-                int mGameNumber = 3;
-                int mTbd = 3;
-                String mTbd2 = "ccc";
-                return new AtlantisScenarioItem(mSettings, mGameNumber, mTbd, mTbd2);
+                AtlantisLocSettingList settings = new AtlantisLocSettingList(AtlantisLocSettingList.BuildSample(aValue));
+                int gameNumber = 3;
+                int tbd = 3;
+                String tbd2 = "ccc";
+                return new AtlantisScenarioItem(settings, gameNumber, tbd, tbd2);
             }
             return new AtlantisScenarioItem(new AtlantisLocSettingList(), -1, -1, "unused");
         }
