@@ -177,8 +177,8 @@ namespace RefitLib {
       logger.Log(aLevel, s);
     }
     /// <summary>
-    /// Returns "" when the level is not enabled, so callers skip building the text. Detailed depth
-    /// gives one line; every other depth gives a multi-line block.
+    /// Returns "" when the level is not enabled, so callers skip building the text. ONELINER gives
+    /// one line; every other depth gives a multi-line block.
     /// </summary>
     public string LogitDetailToString(NLog.LogLevel aLevel, string aIndent, string aHeader, IdLibrary.LogDocDepth aDepth) {
       if (!IdLibrary.WithinLoggerLevel(logger, aLevel)) {
